@@ -1,0 +1,81 @@
+using System.ComponentModel;
+using Microsoft.EntityFrameworkCore;
+using MiniExcelLibs;
+
+namespace Valrelio.Application;
+
+/// <summary>服务基类：属性注入的数据库、认证和请求上下文，以及各服务共用的增删查帮助方法</summary>
+public class BaseService
+{
+    public ValrelioDbContext Db { get; set; }
+    public AdminAuthenticator Authenticator { get; set; }
+    public IHttpContextAccessor HttpContextAccessor { get; set; }
+
+    /// <summary>把传入的 id 转成实体主键的类型（如字符串形式的 Guid）</summary>
+    object KeyOf<T>(object id)
+    {
+        var type = Db.Model.FindEntityType(typeof(T)).FindPrimaryKey().Properties[0].ClrType;
+        if (id == null || type.IsInstanceOfType(id)) return id;
+        var text = id.ToString();
+        return string.IsNullOrEmpty(text) ? null : TypeDescriptor.GetConverter(type).ConvertFromInvariantString(text);
+    }
+
+    /// <summary>按主键取一条记录，不存在或 id 为空时返回 null</summary>
+    public T Get<T>(object id) where T : class
+    {
+        var key = KeyOf<T>(id);
+        return key == null ? null : Db.Find<T>(key);
+    }
+
+    /// <summary>主键为空或记录不存在则新增（Guid 主键自动生成），否则更新；返回主键</summary>
+    public object Save<T>(T entity) where T : class
+    {
+        var key = Db.Model.FindEntityType(typeof(T)).FindPrimaryKey().Properties[0].PropertyInfo;
+        var value = key.GetValue(entity);
+        var existing = value is null or "" or 0 || Guid.Empty.Equals(value) ? null : Db.Find<T>(value);
+        var created = typeof(T).GetProperty("CreateTime");
+        if (existing == null)
+        {
+            if (Guid.Empty.Equals(value)) key.SetValue(entity, Guid.NewGuid());
+            if (created != null && created.GetValue(entity) is null or DateTime { Ticks: 0 }) created.SetValue(entity, DateTime.Now);
+            Db.Add(entity);
+        }
+        else
+        {
+            Db.Entry(existing).CurrentValues.SetValues(entity);
+            if (created != null) Db.Entry(existing).Property(created.Name).IsModified = false;
+        }
+        Db.SaveChanges();
+        return key.GetValue(entity);
+    }
+
+    /// <summary>按主键删除；记录不存在时返回提示</summary>
+    public string Delete<T>(object id) where T : class
+    {
+        var entity = Get<T>(id);
+        if (entity == null) return "记录不存在";
+        Db.Remove(entity);
+        Db.SaveChanges();
+        return "";
+    }
+
+    /// <summary>按主键批量删除，返回删除的条数</summary>
+    public int Delete<T>(IEnumerable<object> ids) where T : class
+    {
+        var entities = (ids ?? []).Select(Get<T>).Where(e => e != null).ToList();
+        Db.RemoveRange(entities);
+        return Db.SaveChanges();
+    }
+
+    /// <summary>请求中上传的第一个文件</summary>
+    public IFormFile UploadedFile => HttpContextAccessor.HttpContext.Request.Form.Files.FirstOrDefault();
+
+    /// <summary>用 MiniExcel 读取上传的 .xlsx 或 .csv，首行为属性名</summary>
+    public List<T> ReadSheet<T>(IFormFile file = null) where T : class, new()
+    {
+        file ??= UploadedFile;
+        using var stream = file.OpenReadStream();
+        var type = Path.GetExtension(file.FileName).Equals(".csv", StringComparison.OrdinalIgnoreCase) ? ExcelType.CSV : ExcelType.XLSX;
+        return stream.Query<T>(excelType: type).ToList();
+    }
+}

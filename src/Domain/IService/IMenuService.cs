@@ -1,0 +1,6 @@
+namespace Valrelio.Domain.IService;
+
+/// <summary>菜单服务接口</summary>
+public interface IMenuService
+{
+}

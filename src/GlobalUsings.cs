@@ -1,0 +1,10 @@
+global using Microsoft.AspNetCore.Authorization;
+global using Microsoft.AspNetCore.Http;
+global using Microsoft.AspNetCore.Mvc;
+global using RAZR.DB;
+global using Valrelio.Application;
+global using Valrelio.Application.Controller;
+global using Valrelio.Application.Filter;
+global using Valrelio.Domain;
+global using Valrelio.Domain.IService;
+global using Valrelio.Entity;
