@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using System.Linq.Expressions;
 using Microsoft.EntityFrameworkCore;
 using MiniExcelLibs;
 
@@ -65,6 +66,29 @@ public class BaseService
         var entities = (ids ?? []).Select(Get<T>).Where(e => e != null).ToList();
         Db.RemoveRange(entities);
         return Db.SaveChanges();
+    }
+
+    /// <summary>把 source 中同名、类型相容的属性值复制到 target，返回 target</summary>
+    public static T Map<T>(object source, T target)
+    {
+        foreach (var from in source.GetType().GetProperties())
+        {
+            var to = typeof(T).GetProperty(from.Name);
+            if (to != null && to.CanWrite && to.PropertyType.IsAssignableFrom(from.PropertyType)) to.SetValue(target, from.GetValue(source));
+        }
+        return target;
+    }
+
+    /// <summary>按父子关系把平铺的行组成树，make 用一行和它的子节点造出节点</summary>
+    public static List<TNode> Tree<TItem, TNode>(IEnumerable<TItem> items, Func<TItem, Guid> id, Func<TItem, Guid?> parent, Guid? root, Func<TItem, List<TNode>, TNode> make) =>
+        items.Where(i => parent(i) == root).Select(i => make(i, Tree(items, id, parent, id(i), make))).ToList();
+
+    /// <summary>删除满足条件的旧行，换成新行</summary>
+    public void Replace<T>(Expression<Func<T, bool>> old, IEnumerable<T> rows) where T : class
+    {
+        Db.RemoveRange(Db.Set<T>().Where(old));
+        Db.AddRange(rows);
+        Db.SaveChanges();
     }
 
     /// <summary>请求中上传的第一个文件</summary>

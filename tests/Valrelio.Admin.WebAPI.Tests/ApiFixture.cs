@@ -52,6 +52,8 @@ public class ApiFixture : IDisposable
 
     public async Task<T> Post<T>(string url, object body) => await Read<T>(await Client.PostAsJsonAsync(url, body));
 
+    public async Task<string> Delete(string url) => await Read<string>(await Client.DeleteAsync(url));
+
     /// <summary>A string result comes as plain text, anything else as JSON.</summary>
     static async Task<T> Read<T>(HttpResponseMessage response)
     {
