@@ -12,4 +12,7 @@ public class RedisService
     public IDatabase Database => Connection.GetDatabase();
 
     public string Get(string key) => Database.StringGet(key);
+
+    /// <summary>所有缓存项的键</summary>
+    public List<string> CacheKeys() => Connection.GetServers().SelectMany(s => s.Keys(Database.Database, CachePrefix + "*")).Select(k => (string)k).ToList();
 }
