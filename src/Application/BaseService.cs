@@ -79,6 +79,10 @@ public class BaseService
         return target;
     }
 
+    /// <summary>把一页实体逐条复制为输出类型</summary>
+    public static PageResult<TOut> MapPage<T, TOut>(PageResult<T> page) where TOut : new() =>
+        new() { TotalCount = page.TotalCount, ResultList = page.ResultList.Select(r => Map(r, new TOut())).ToList() };
+
     /// <summary>按父子关系把平铺的行组成树，make 用一行和它的子节点造出节点</summary>
     public static List<TNode> Tree<TItem, TNode>(IEnumerable<TItem> items, Func<TItem, Guid> id, Func<TItem, Guid?> parent, Guid? root, Func<TItem, List<TNode>, TNode> make) =>
         items.Where(i => parent(i) == root).Select(i => make(i, Tree(items, id, parent, id(i), make))).ToList();

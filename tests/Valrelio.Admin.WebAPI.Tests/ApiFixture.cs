@@ -52,6 +52,13 @@ public class ApiFixture : IDisposable
 
     public async Task<T> Post<T>(string url, object body) => await Read<T>(await Client.PostAsJsonAsync(url, body));
 
+    /// <summary>Posts one file as a multipart form, as the admin front end uploads.</summary>
+    public async Task<T> Upload<T>(string url, string fileName, byte[] content)
+    {
+        var form = new MultipartFormDataContent { { new ByteArrayContent(content), "file", fileName } };
+        return await Read<T>(await Client.PostAsync(url, form));
+    }
+
     public async Task<string> Delete(string url) => await Read<string>(await Client.DeleteAsync(url));
 
     /// <summary>A string result comes as plain text, anything else as JSON.</summary>
