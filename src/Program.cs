@@ -39,6 +39,8 @@ var app = builder.Build();
 CommonUtils.WebRoot = app.Environment.WebRootPath ?? Path.Combine(app.Environment.ContentRootPath, "wwwroot");
 using (var scope = app.Services.CreateScope())
     scope.ServiceProvider.GetRequiredService<ValrelioDbContext>().Database.EnsureCreated();
+await JobRunner.Start();
+app.Lifetime.ApplicationStopping.Register(() => JobRunner.Scheduler.Shutdown().AsTask().Wait());
 
 app.UseStaticFiles(new StaticFileOptions { FileProvider = new Microsoft.Extensions.FileProviders.PhysicalFileProvider(Directory.CreateDirectory(CommonUtils.WebRoot).FullName) });
 app.UseAuthentication();
