@@ -1,0 +1,28 @@
+namespace Valrelio.Application;
+
+/// <summary>待提交搜索引擎的 URL 列表（Bing、Google 共用）；同一 URL 只存一次</summary>
+public abstract class UrlListService<T> : BaseService where T : class, IUrlRecord, new()
+{
+    protected PageResult<T> GetPageList(PageQuery query, string url) =>
+        Db.Set<T>().Where(u => string.IsNullOrEmpty(url) || u.Url.Contains(url)).OrderByDescending(u => u.ID).ToPageResult(query);
+
+    /// <summary>保存 URL，返回其 ID（已存在时返回原有的 ID）</summary>
+    public int? SaveUrl(string url) => Db.Set<T>().FirstOrDefault(u => u.Url == url)?.ID ?? (int)Save(new T { Url = url });
+
+    public string DeleteUrl(int? id) => Delete<T>(id);
+
+    /// <summary>导入上传表格（列 Url）；返回空地址的行号</summary>
+    public string BatchUploadUrl()
+    {
+        var rows = ReadSheet<T>();
+        rows.Where(r => !string.IsNullOrWhiteSpace(r.Url)).ToList().ForEach(r => SaveUrl(r.Url.Trim()));
+        var bad = rows.Select((r, i) => (r, line: i + 2)).Where(x => string.IsNullOrWhiteSpace(x.r.Url)).Select(x => x.line).ToList();
+        return bad.Count == 0 ? "" : $"第 {string.Join(",", bad)} 行缺少地址";
+    }
+
+    public string DelUrls(int[] ids)
+    {
+        Delete<T>(ids.Cast<object>());
+        return "";
+    }
+}
