@@ -38,18 +38,13 @@ public class ArticleService : BaseService
     }
 
     /// <summary>按上传表格的 Title 列把文章标为精选；返回未匹配的行号</summary>
-    public string UploadHandPickArticles()
+    public string UploadHandPickArticles() => Import<Article>(row =>
     {
-        var missing = new List<int>();
-        foreach (var (row, line) in ReadSheet<Article>().Select((r, i) => (r, i + 2)))
-        {
-            var articles = Db.Set<Article>().Where(a => a.Title == row.Title).ToList();
-            if (articles.Count == 0) missing.Add(line);
-            articles.ForEach(a => a.IsHandPick = true);
-        }
+        var articles = Db.Set<Article>().Where(a => a.Title == row.Title).ToList();
+        articles.ForEach(a => a.IsHandPick = true);
         Db.SaveChanges();
-        return missing.Count == 0 ? "" : $"第 {string.Join(",", missing)} 行未找到文章";
-    }
+        return articles.Count > 0;
+    }, "未找到文章");
 
     /// <summary>复制为新的草稿，连同问答、专题栏目和关联产品</summary>
     public string CopyArticle(Guid? articleID)

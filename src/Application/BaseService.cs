@@ -106,4 +106,11 @@ public class BaseService
         var type = Path.GetExtension(file.FileName).Equals(".csv", StringComparison.OrdinalIgnoreCase) ? ExcelType.CSV : ExcelType.XLSX;
         return stream.Query<T>(excelType: type).ToList();
     }
+
+    /// <summary>逐行导入上传的表格：import 返回 false 的行是无效行；返回 "" 或“第 n 行”加 problem 的提示</summary>
+    public string Import<T>(Func<T, bool> import, string problem, IFormFile file = null) where T : class, new()
+    {
+        var bad = ReadSheet<T>(file).Select((row, i) => import(row) ? 0 : i + 2).Where(line => line > 0).ToList();
+        return bad.Count == 0 ? "" : $"第 {string.Join(",", bad)} 行{problem}";
+    }
 }

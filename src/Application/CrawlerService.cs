@@ -27,13 +27,8 @@ public class CrawlerService : BaseService
     public string GenerateNginxBlackIPsConfig() => string.Concat(GetBlackIPList().Select(ip => $"deny {ip};\n"));
 
     /// <summary>导入上传表格（列 IP、Name）中的 IP 为黑名单；返回无效的行号</summary>
-    public string BatchImportBlackIPList()
-    {
-        var rows = ReadSheet<CrawlerInputDto>();
-        var bad = rows.Select((r, i) => (r, line: i + 2)).Where(x => !IPAddress.TryParse(x.r.IP ?? "", out _)).Select(x => x.line).ToList();
-        foreach (var row in rows.Where(r => IPAddress.TryParse(r.IP ?? "", out _))) SetCrawlerType(new CrawlerInputDto { IP = row.IP.Trim(), Name = row.Name, CrawlerType = Black });
-        return bad.Count == 0 ? "" : $"第 {string.Join(",", bad)} 行的 IP 无效";
-    }
+    public string BatchImportBlackIPList() =>
+        Import<CrawlerInputDto>(row => IPAddress.TryParse(row.IP ?? "", out _) && SetCrawlerType(new CrawlerInputDto { IP = row.IP.Trim(), Name = row.Name, CrawlerType = Black }) == "", "的 IP 无效");
 
     /// <summary>把 IP 设为黑名单（1）或白名单（2），为 0 时移除</summary>
     public string SetCrawlerType(CrawlerInputDto dto)

@@ -17,11 +17,6 @@ public class RedirectUrlService : BaseService
     public string DeleteRedirectUrl(Guid? id) => Delete<RedirectUrl>(id);
 
     /// <summary>导入上传表格（列 FromUrl、ToUrl、StatusCode）；返回缺少地址的行号</summary>
-    public string BatchImportRedirectUrl()
-    {
-        var rows = ReadSheet<RedirectUrl>();
-        var bad = rows.Select((r, i) => (r, line: i + 2)).Where(x => string.IsNullOrWhiteSpace(x.r.FromUrl) || string.IsNullOrWhiteSpace(x.r.ToUrl)).Select(x => x.line).ToList();
-        foreach (var row in rows.Where(r => !string.IsNullOrWhiteSpace(r.FromUrl) && !string.IsNullOrWhiteSpace(r.ToUrl))) Save(row);
-        return bad.Count == 0 ? "" : $"第 {string.Join(",", bad)} 行缺少地址";
-    }
+    public string BatchImportRedirectUrl() =>
+        Import<RedirectUrl>(row => !string.IsNullOrWhiteSpace(row.FromUrl) && !string.IsNullOrWhiteSpace(row.ToUrl) && Save(row) != null, "缺少地址");
 }

@@ -48,14 +48,11 @@ public class TDKService : BaseService
     string Import(Guid? tdkID, int pageKind)
     {
         if (Get<TDKConfig>(tdkID) == null) return "TDK不存在";
-        var rows = ReadSheet<TDKMap>();
-        var bad = rows.Select((r, i) => (r, line: i + 2)).Where(x => string.IsNullOrWhiteSpace(x.r.Name)).Select(x => x.line).ToList();
-        foreach (var row in rows.Where(r => !string.IsNullOrWhiteSpace(r.Name)))
+        return Import<TDKMap>(row =>
         {
             (row.ID, row.TDKID, row.PageKind) = (Guid.Empty, tdkID.Value, pageKind);
-            Save(row);
-        }
-        return bad.Count == 0 ? "" : $"第 {string.Join(",", bad)} 行缺少页面名";
+            return !string.IsNullOrWhiteSpace(row.Name) && Save(row) != null;
+        }, "缺少页面名");
     }
 
     public string BatchDeleteTDKMap(Guid?[] ids)

@@ -12,13 +12,7 @@ public abstract class UrlListService<T> : BaseService where T : class, IUrlRecor
     public string DeleteUrl(int? id) => Delete<T>(id);
 
     /// <summary>导入上传表格（列 Url）；返回空地址的行号</summary>
-    public string BatchUploadUrl()
-    {
-        var rows = ReadSheet<T>();
-        rows.Where(r => !string.IsNullOrWhiteSpace(r.Url)).ToList().ForEach(r => SaveUrl(r.Url.Trim()));
-        var bad = rows.Select((r, i) => (r, line: i + 2)).Where(x => string.IsNullOrWhiteSpace(x.r.Url)).Select(x => x.line).ToList();
-        return bad.Count == 0 ? "" : $"第 {string.Join(",", bad)} 行缺少地址";
-    }
+    public string BatchUploadUrl() => Import<T>(row => !string.IsNullOrWhiteSpace(row.Url) && SaveUrl(row.Url.Trim()) != null, "缺少地址");
 
     public string DelUrls(int[] ids)
     {

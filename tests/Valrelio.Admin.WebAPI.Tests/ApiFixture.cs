@@ -52,6 +52,8 @@ public class ApiFixture : IDisposable
 
     public async Task<T> Post<T>(string url, object body) => await Read<T>(await Client.PostAsJsonAsync(url, body));
 
+    public async Task<T> Put<T>(string url, object body) => await Read<T>(await Client.PutAsJsonAsync(url, body));
+
     /// <summary>Posts one file as a multipart form, as the admin front end uploads.</summary>
     public async Task<T> Upload<T>(string url, string fileName, byte[] content)
     {
