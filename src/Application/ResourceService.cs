@@ -8,7 +8,7 @@ public class ResourceService : BaseService
     static readonly string[] Images = [".jpg", ".jpeg", ".png", ".gif", ".webp", ".bmp", ".svg"], Videos = [".mp4", ".webm", ".mov"];
 
     /// <summary>保存上传的第一个文件；allowed 为空时不限类型</summary>
-    UploadResult Upload(string folder, string[] allowed = null)
+    public UploadResult Upload(string folder, string[] allowed = null)
     {
         var file = HttpContextAccessor.HttpContext.Request.HasFormContentType ? UploadedFile : null;
         if (file == null) return new UploadResult { Message = "请选择要上传的文件" };

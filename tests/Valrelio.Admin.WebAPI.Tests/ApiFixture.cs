@@ -52,6 +52,14 @@ public class ApiFixture : IDisposable
 
     public async Task<T> Post<T>(string url, object body) => await Read<T>(await Client.PostAsJsonAsync(url, body));
 
+    /// <summary>The bodies the ERP stand-in received on a path, oldest first.</summary>
+    public static async Task<List<string>> ErpReceived(string path)
+    {
+        using var http = new HttpClient();
+        var all = System.Text.Json.JsonDocument.Parse(await http.GetStringAsync("http://127.0.0.1:5100/received")).RootElement;
+        return all.EnumerateArray().Where(r => r.GetProperty("path").GetString() == path).Select(r => r.GetProperty("body").GetRawText()).ToList();
+    }
+
     public async Task<T> Put<T>(string url, object body) => await Read<T>(await Client.PutAsJsonAsync(url, body));
 
     /// <summary>Posts one file as a multipart form, as the admin front end uploads.</summary>

@@ -1,0 +1,22 @@
+namespace Valrelio.Application;
+
+/// <summary>个性化定价，每个产品一条</summary>
+public class CustomPriceService : BaseService
+{
+    public PageResult<CustomPrice> GetCustomPricePageList(CustomPriceQuery query) =>
+        Db.Set<CustomPrice>().Where(p => query.ProductID == null || p.ProductID == query.ProductID).OrderByDescending(p => p.CreateTime).ToPageResult(query);
+
+    public CustomPrice GetCustomPrice(int? productID) => Get<CustomPrice>(productID);
+
+    public string SaveCustomPrice(CustomPriceInputDto model)
+    {
+        Save(Map(model, Get<CustomPrice>(model.ProductID) ?? new CustomPrice()));
+        return "";
+    }
+
+    public string DelCustomPrice(int?[] productIDs)
+    {
+        Delete<CustomPrice>(productIDs.Cast<object>());
+        return "";
+    }
+}
