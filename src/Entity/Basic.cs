@@ -86,6 +86,7 @@ public class Region
     public string Name { get; set; }
     public bool Enabled { get; set; }
     public int Sort { get; set; }
+    public int? FreightTemplateID { get; set; }
 }
 
 public class RegionInputDto
