@@ -9,4 +9,4 @@ namespace Valrelio.Entity.Models { }
 namespace Valrelio.Entity.ViewModels { }
 namespace Valrelio.Entity.Dtos { }
 namespace Valrelio.Entity.Dtos.InputDtos { }
-namespace Valrelio.Entity.Dtos.OutputDtos { }
+
