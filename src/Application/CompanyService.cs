@@ -46,7 +46,7 @@ public class CompanyService : BaseService
     {
         if (Get<AdminUser>(salerID) == null) return "业务员不存在";
         foreach (var c in Db.Set<Company>().Where(c => companyIDs.Contains(c.ID))) c.SalerID = salerID;
-        foreach (var b in Db.Set<BomMaster>().Where(b => bmids.Contains(b.ID))) b.SalerID = salerID;
+        foreach (var b in Db.Set<BomMaster>().Where(b => bmids.Contains(b.BMID))) b.SalerID = salerID;
         foreach (var o in Db.Set<SalesOrder>().Where(o => orderIDs.Contains(o.ID))) o.SalerID = salerID;
         Db.SaveChanges();
         companyIDs.ForEach(id => LogService.AddBusinessOperationLog("Customer", id, $"迁移至业务员 {salerID}"));
@@ -149,6 +149,17 @@ public class CompanyService : BaseService
     }
 
     public async Task<string> DeleteCompanyExpressAccount(Guid id) => Delete<CompanyExpressAccount>(id);
+
+    /// <summary>ERP 取消这些客户的业务员指派</summary>
+    public string RemoveSalerFromCustomer(List<Guid?> companyIds) => ResetSalerOfCustomer(companyIds.OfType<Guid>().Select(id => new ErpToMallCustomer { CompanyID = id }).ToList());
+
+    /// <summary>ERP 恢复客户的业务员指派</summary>
+    public string ResetSalerOfCustomer(List<ErpToMallCustomer> list)
+    {
+        list.ForEach(c => { if (Get<Company>(c.CompanyID) is { } company) company.SalerID = c.SalerID; });
+        Db.SaveChanges();
+        return "";
+    }
 
     /// <summary>按推送的授信数据（Data 为 [{CompanyID, CreditLimit}]）更新客户授信额度</summary>
     public async Task CompanyCreditSync(DataSyncModel model)

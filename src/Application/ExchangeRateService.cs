@@ -17,6 +17,17 @@ public class ExchangeRateService : BaseService
         return "";
     }
 
+    /// <summary>保存 ERP 推送的当日汇率：按币种对新增或更新，汇率变化写更新记录</summary>
+    public async Task<string> PushExchangeRateToMall(ErpToMallExchangeRate result)
+    {
+        foreach (var rate in result.Rates)
+        {
+            rate.ID = Db.Set<ExchangeRate>().Where(r => r.FromCurrency == rate.FromCurrency && r.ToCurrency == rate.ToCurrency).Select(r => r.ID).FirstOrDefault();
+            SaveExchangeRate(rate);
+        }
+        return "";
+    }
+
     public string DeleteExchangeRate(Guid? erid) => Delete<ExchangeRate>(erid);
 
     public PageResult<ExchangeRateRecord> GetRecordPageList(ExchangeRateQuery query) =>

@@ -200,7 +200,7 @@ public class OrderService : BaseService
     public async Task<string> MoveSalerOfOrder(MoveSalerDto dto)
     {
         if (Get<AdminUser>(dto.SalerID) == null) return "业务员不存在";
-        dto.OrderIDs.ForEach(id => Change(id, o => o.SalerID = dto.SalerID, $"转给业务员 {dto.SalerID}"));
+        dto.Ids.ForEach(id => Change(id, o => o.SalerID = dto.SalerID, $"转给业务员 {dto.SalerID}"));
         return "";
     }
 
@@ -238,6 +238,13 @@ public class OrderService : BaseService
         for (int i = 1; i <= 3; i++)
             await SaveOrder(new SalesOrderEx { SalerID = saler, Currency = "USD", Freight = 10, Remark = "测试数据", Lines = [new() { PartNo = $"TEST-{i}", Qty = 10 * i, UnitPrice = 1.5m }] });
         return "已生成 3 个测试订单";
+    }
+
+    /// <summary>保存 ERP 推送的订单（正常订单或样品单，含明细）</summary>
+    public string PushErpOrderToMall(ErpToMallSalesOrder result)
+    {
+        SaveOrder(result).Wait();
+        return "";
     }
 
     public async Task<string> AddAfterSalesAsync(AddAfterSalesDto dto)

@@ -26,7 +26,7 @@ public class CompanyEx : Company
 public class CompanyQuery : PageQuery { public string CompanyName { get; set; } public Guid? SalerID { get; set; } public int? CountryID { get; set; } }
 
 /// <summary>属于某客户的单据或资料；合并客户时 OriginalCompanyID 记下原客户，以便释放</summary>
-public interface ICompanyOwned { Guid ID { get; } Guid? CompanyID { get; set; } Guid? OriginalCompanyID { get; set; } }
+public interface ICompanyOwned { Guid? CompanyID { get; set; } Guid? OriginalCompanyID { get; set; } }
 
 /// <summary>看起来是同一买家的两个客户（Reason：邮箱域名、电话或名称相同）</summary>
 public class CompanyRelation

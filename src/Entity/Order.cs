@@ -21,6 +21,7 @@ namespace Valrelio.Entity
         public Guid? SalerID { get; set; }
         public int State { get; set; }
         public bool IsOnline { get; set; }
+        public bool IsSample { get; set; }
         public string Currency { get; set; }
         public decimal ExchangeRate { get; set; } = 1;
         public decimal GoodsAmount { get; set; }
@@ -113,7 +114,8 @@ namespace Valrelio.Entity
     }
 
     public class OrderFollowStateDto { public Guid OrderID { get; set; } public int FollowState { get; set; } }
-    public class MoveSalerDto { public List<Guid> OrderIDs { get; set; } = new(); public Guid? SalerID { get; set; } }
+    /// <summary>把 Ids 的单据（订单或询价单）转给业务员 SalerID</summary>
+    public class MoveSalerDto { public List<Guid> Ids { get; set; } = new(); public Guid? SalerID { get; set; } }
     public class OrderCancelDto { public Guid OrderID { get; set; } public string Reason { get; set; } }
     public class OrderRefundDto { public Guid OrderID { get; set; } public decimal Amount { get; set; } public string Reason { get; set; } }
     public class TransferDto { public Guid OrderID { get; set; } }

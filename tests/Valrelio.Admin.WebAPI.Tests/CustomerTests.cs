@@ -58,13 +58,13 @@ public class CustomerTests(ApiFixture api)
     {
         var saler = await api.Post<Guid>("api/User/SaveAdmin", new { UserName = "migrate-saler", SalerType = 1 });
         var from = await SaveCustomer("迁移客户");
-        var bom1 = api.Db(db => db.Add(new BomMaster { ID = Guid.NewGuid(), CompanyID = from, CreateTime = DateTime.Now }).Entity.ID);
-        var bom2 = api.Db(db => db.Add(new BomMaster { ID = Guid.NewGuid(), CompanyID = from, CreateTime = DateTime.Now }).Entity.ID);
+        var bom1 = api.Db(db => db.Add(new BomMaster { BMID = Guid.NewGuid(), CompanyID = from, CreateTime = DateTime.Now }).Entity.BMID);
+        var bom2 = api.Db(db => db.Add(new BomMaster { BMID = Guid.NewGuid(), CompanyID = from, CreateTime = DateTime.Now }).Entity.BMID);
         var order = api.Db(db => db.Add(new SalesOrder { ID = Guid.NewGuid(), CompanyID = from, CreateTime = DateTime.Now }).Entity.ID);
         Assert.Equal(2, (await api.Post<PageResult<BomMaster>>("api/Company/GetPMBomMasterList", new { CompanyID = from })).TotalCount);
         Assert.Single((await api.Post<PageResult<SalesOrderEx>>("api/Company/GetPMSalesOrderList", new { CompanyID = from })).ResultList);
         Assert.Equal("", await api.Post<string>("api/Company/MigrationCustomer", new { companyIDs = new[] { from }, salerID = saler, bmids = new[] { bom1 }, orderIDs = new[] { order } }));
-        Assert.Equal([bom1], (await api.Post<PageResult<BomMaster>>("api/Company/GetPMBomMasterList", new { SalerID = saler })).ResultList.Select(b => b.ID));
+        Assert.Equal([bom1], (await api.Post<PageResult<BomMaster>>("api/Company/GetPMBomMasterList", new { SalerID = saler })).ResultList.Select(b => b.BMID));
         Assert.Equal(saler, (await api.Get<CompanyEx>($"api/Company/GetCustomer?companyID={from}")).SalerID);
         Assert.Single((await api.Get<PageResult<BusinessOperationLog>>($"api/Log/GetBusinessOperationLog?Module=Customer&BusinessID={from}")).ResultList);
 

@@ -14,7 +14,7 @@ public class MonitoringTests(ApiFixture api)
         var trace = api.Db(db => db.Add(new TraceLog { Url = "/trace-test", Message = "慢请求", CreateTime = now }).Entity.ID);
         var task = api.Db(db => db.Add(new TaskLog { TaskName = "清理缓存", Success = true, CreateTime = now }).Entity.ID);
         api.Db(db => db.Add(new TaskJobLog { JobName = "同步库存", StartTime = now, Success = false, Result = "超时" }));
-        api.Db(db => db.Add(new DataSyncLog { DataType = "Order", Success = true, CreateTime = now }));
+        api.Db(db => db.Add(new DataSyncLog { DataType = "MonitorTest", Success = true, CreateTime = now }));
         var doc = Guid.NewGuid();
         api.Db(db => db.Add(new BusinessOperationLog { Module = "Order", BusinessID = doc, Content = "确认订单", CreateTime = now }));
 
@@ -24,7 +24,7 @@ public class MonitoringTests(ApiFixture api)
         Assert.True((await api.Get<TaskLog>($"api/TraceLog/GetTaskLog?id={task}")).Success);
         var jobLog = Assert.Single((await api.Get<PageResult<TaskJobLogListItemDto>>("api/TraceLog/GetTaskJobLogPageList?JobName=同步库存&Success=false")).ResultList);
         Assert.Equal("超时", (await api.Get<TaskJobLogDto>($"api/TraceLog/GetTaskJobLogDetail/{jobLog.ID}")).Result);
-        Assert.Single((await api.Get<PageResult<DataSyncLogDto>>("api/TraceLog/GetDataSyncLogPage?DataType=Order&Success=true")).ResultList);
+        Assert.Single((await api.Get<PageResult<DataSyncLogDto>>("api/TraceLog/GetDataSyncLogPage?DataType=MonitorTest&Success=true")).ResultList);
         Assert.Equal("确认订单", Assert.Single((await api.Get<PageResult<BusinessOperationLog>>($"api/Log/GetBusinessOperationLog?Module=Order&BusinessID={doc}")).ResultList).Content);
     }
 

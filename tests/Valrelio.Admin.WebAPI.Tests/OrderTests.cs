@@ -61,7 +61,7 @@ public class OrderTests(ApiFixture api)
         Assert.Equal(3, (await Detail(second)).State);
 
         var saler = await api.Post<Guid>("api/User/SaveAdmin", new { UserName = "order-saler", SalerType = 1 });
-        Assert.Equal("", await api.Post<string>("api/Order/MoveSalerOfOrder", new { OrderIDs = new[] { first }, SalerID = saler }));
+        Assert.Equal("", await api.Post<string>("api/Order/MoveSalerOfOrder", new { Ids = new[] { first }, SalerID = saler }));
         Assert.Equal("", await api.Post<string>("api/Order/UpdateFollowState", new { OrderID = first, FollowState = 2 }));
         Assert.Equal((saler, 2), (await Detail(first)) is var o ? (o.SalerID.Value, o.FollowState) : default);
         Assert.Equal("订单已是线下订单", await api.Post<string>("api/Order/Transfer", new { OrderID = first }));
