@@ -26,6 +26,7 @@ builder.Host.ConfigureContainer<ContainerBuilder>(container =>
 builder.Services.AddControllers(options =>
 {
     options.Filters.Add<ExceptionLogFilter>();
+    options.SuppressAsyncSuffixInActionNames = false;
     options.Conventions.Add(new BodyListConvention());
 }).AddControllersAsServices();
 builder.Services.AddDbContext<ValrelioDbContext>(options => options.UseSqlite(ValrelioDbContext.ConnectionString));

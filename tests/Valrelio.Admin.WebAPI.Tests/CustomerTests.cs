@@ -90,17 +90,17 @@ public class CustomerTests(ApiFixture api)
         Assert.Equal("", await api.Delete("api/CompanyBlack/DeleteCompanyBlack/黑名单公司"));
 
         var bill = Guid.NewGuid();
-        Assert.Equal("", await api.Post<string>("api/Audit/Audit", new { BillType = "Payment", BillID = bill, Approved = true, Remark = "ok" }));
-        var audit = Assert.Single((await api.Get<PageResult<AuditModel>>($"api/Audit/GetPageList?BillID={bill}")).ResultList);
+        Assert.Equal("", await api.Post<string>("api/Audit/AuditAsync", new { BillType = "Payment", BillID = bill, Approved = true, Remark = "ok" }));
+        var audit = Assert.Single((await api.Get<PageResult<AuditModel>>($"api/Audit/GetPageListAsync?BillID={bill}")).ResultList);
         Assert.Equal("admin", audit.UserName);
-        Assert.Equal("", await api.Post<string>($"api/Audit/AntiAudit?id={audit.ID}", null));
-        Assert.False((await api.Get<Audit>($"api/Audit/GetById?id={audit.ID}")).IsAudited);
-        Assert.Equal("该记录未审核", await api.Post<string>($"api/Audit/AntiAudit?id={audit.ID}", null));
+        Assert.Equal("", await api.Post<string>($"api/Audit/AntiAuditAsync?id={audit.ID}", null));
+        Assert.False((await api.Get<Audit>($"api/Audit/GetByIdAsync?id={audit.ID}")).IsAudited);
+        Assert.Equal("该记录未审核", await api.Post<string>($"api/Audit/AntiAuditAsync?id={audit.ID}", null));
 
         Assert.Equal("", await api.Post<string>("api/Express/AddExpress", new { Name = "快递-顺丰", Code = "SF" }));
-        var express = Assert.Single((await api.Get<PageResult<Express>>("api/Express/GetExpressPageList?Name=快递-")).ResultList);
+        var express = Assert.Single((await api.Get<PageResult<Express>>("api/Express/GetExpressPageListAsync?Name=快递-")).ResultList);
         Assert.Equal("", await api.Post<string>("api/Express/UpdateExpress", new { express.ID, Name = "快递-顺丰速运", Code = "SF" }));
-        Assert.Equal("快递-顺丰速运", (await api.Get<PageResult<Express>>("api/Express/GetExpressPageList?Name=快递-")).ResultList[0].Name);
+        Assert.Equal("快递-顺丰速运", (await api.Get<PageResult<Express>>("api/Express/GetExpressPageListAsync?Name=快递-")).ResultList[0].Name);
         Assert.Equal("", await api.Delete($"api/Express/DelExpress?id={express.ID}"));
     }
 }
