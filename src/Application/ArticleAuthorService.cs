@@ -10,11 +10,7 @@ public class ArticleAuthorService : BaseService
 
     public ArticleAuthor GetArticleAuthore(Guid? id) => Get<ArticleAuthor>(id);
 
-    public string SaveArticleAuthore(Guid? id, ArticleAuthoreInputDto model)
-    {
-        Save(Map(model, Get<ArticleAuthor>(id) ?? new ArticleAuthor()));
-        return "";
-    }
+    public string SaveArticleAuthore(Guid? id, ArticleAuthoreInputDto model) => Saved(Map(model, Get<ArticleAuthor>(id) ?? new ArticleAuthor()));
 
     public string DeleteArticleAuthore(Guid? id) => Delete<ArticleAuthor>(id);
 }

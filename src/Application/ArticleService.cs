@@ -80,19 +80,11 @@ public class ArticleService : BaseService
         return "";
     }
 
-    public string SaveArticleFAQ(ArticleFAQ dto)
-    {
-        Save(dto);
-        return "";
-    }
+    public string SaveArticleFAQ(ArticleFAQ dto) => Saved(dto);
 
     public string DeleteArticleFAQ(int? id) => Delete<ArticleFAQ>(id);
 
-    public string SaveProductColumn(ProductColumnInputDto dto)
-    {
-        Save(Map(dto, Get<ArticleProductColumn>(dto.ID) ?? new ArticleProductColumn()));
-        return "";
-    }
+    public string SaveProductColumn(ProductColumnInputDto dto) => Saved(Map(dto, Get<ArticleProductColumn>(dto.ID) ?? new ArticleProductColumn()));
 
     public string DeleteProductColumn(int? id) => Delete<ArticleProductColumn>(id);
 
@@ -129,11 +121,7 @@ public class ArticleService : BaseService
 
     public ArticleComments GetArticleCommentsDetail(int? id) => Get<ArticleComments>(id);
 
-    public string SaveArticleComments(ArticleComments model)
-    {
-        Save(model);
-        return "";
-    }
+    public string SaveArticleComments(ArticleComments model) => Saved(model);
 
     public string DelArticleComments(int id) => Delete<ArticleComments>(id);
 

@@ -50,6 +50,13 @@ public class BaseService
         return key.GetValue(entity);
     }
 
+    /// <summary>保存（新增或更新）后返回 ""</summary>
+    public string Saved<T>(T entity) where T : class
+    {
+        Save(entity);
+        return "";
+    }
+
     /// <summary>按主键删除；记录不存在时返回提示</summary>
     public string Delete<T>(object id) where T : class
     {
@@ -60,12 +67,12 @@ public class BaseService
         return "";
     }
 
-    /// <summary>按主键批量删除，返回删除的条数</summary>
-    public int Delete<T>(IEnumerable<object> ids) where T : class
+    /// <summary>按主键批量删除，不存在的主键略过</summary>
+    public string DeleteAll<T>(System.Collections.IEnumerable ids) where T : class
     {
-        var entities = (ids ?? []).Select(Get<T>).Where(e => e != null).ToList();
-        Db.RemoveRange(entities);
-        return Db.SaveChanges();
+        Db.RemoveRange((ids ?? Array.Empty<object>()).Cast<object>().Select(Get<T>).Where(e => e != null).ToList());
+        Db.SaveChanges();
+        return "";
     }
 
     /// <summary>把 source 中同名、类型相容的属性值复制到 target，返回 target</summary>

@@ -8,11 +8,7 @@ public class BlackSessionService : BaseService
 
     public BlackSession GetBlackSession(Guid? id) => Get<BlackSession>(id);
 
-    public string SaveBlackSession(Guid? id, BlackSessionInputDto model)
-    {
-        Save(Map(model, Get<BlackSession>(id) ?? new BlackSession()));
-        return "";
-    }
+    public string SaveBlackSession(Guid? id, BlackSessionInputDto model) => Saved(Map(model, Get<BlackSession>(id) ?? new BlackSession()));
 
     public string DeleteBlackSession(Guid? id) => Delete<BlackSession>(id);
 }

@@ -12,11 +12,7 @@ public class CategoryService : BaseService
     public List<CategoryOutputDto> GetChildCategorys(int categoryID) =>
         Db.Set<Category>().Where(c => c.ParentID == categoryID).OrderBy(c => c.Sort).AsEnumerable().Select(c => Map(c, new CategoryOutputDto())).ToList();
 
-    public async Task<string> AddOrUpdatePopularProduct(AddOrUpdatePopularProductDto dto)
-    {
-        Save(Map(dto, new PopularProduct()));
-        return "";
-    }
+    public async Task<string> AddOrUpdatePopularProduct(AddOrUpdatePopularProductDto dto) => Saved(Map(dto, new PopularProduct()));
 
     /// <summary>导入上传表格（列 CategoryID、PartNo、Sort）；返回料号不存在的行号</summary>
     public async Task<string> ImportPopularProduct() => Import<PopularProduct>(row =>
@@ -29,33 +25,19 @@ public class CategoryService : BaseService
 
     public async Task<PopularProductViewModel> GetPopularProduct(int id) => Get<PopularProduct>(id) is { } p ? Map(p, new PopularProductViewModel()) : null;
 
-    public async Task<string> AddOrUpdateCategoryRelated(AddOrUpdateCategoryRelatedDto dto)
-    {
-        Save(Map(dto, new CategoryRelated()));
-        return "";
-    }
+    public async Task<string> AddOrUpdateCategoryRelated(AddOrUpdateCategoryRelatedDto dto) => Saved(Map(dto, new CategoryRelated()));
 
     public async Task<string> DelCategoryRelated(int?[] ids) => DeleteAll<CategoryRelated>(ids);
 
     public async Task<CategoryRelatedViewModel> GetCategoryRelated(int? categoryID) =>
         new() { CategoryID = categoryID, Items = Db.Set<CategoryRelated>().Where(r => r.CategoryID == categoryID).OrderBy(r => r.Sort).ToList() };
 
-    public async Task<string> AddOrUpdateCategoryFAQ(AddOrUpdateCategoryFAQDto dto)
-    {
-        Save(Map(dto, new CategoryFAQ()));
-        return "";
-    }
+    public async Task<string> AddOrUpdateCategoryFAQ(AddOrUpdateCategoryFAQDto dto) => Saved(Map(dto, new CategoryFAQ()));
 
     public async Task<string> DelCategoryFAQ(int?[] ids) => DeleteAll<CategoryFAQ>(ids);
 
     public async Task<FAQViewModel> GetCategoryFAQ(int? categoryID) =>
         new() { CategoryID = categoryID, Items = Db.Set<CategoryFAQ>().Where(f => f.CategoryID == categoryID).OrderBy(f => f.Sort).ToList() };
-
-    string DeleteAll<T>(int?[] ids) where T : class
-    {
-        Delete<T>(ids.Cast<object>());
-        return "";
-    }
 
     /// <summary>分类内容（定义、概览、视频）每个分类一条，按需新建</summary>
     string SaveContent(int categoryID, Action<CategoryContent> change)

@@ -10,9 +10,5 @@ public class CommentService : BaseService
     public Guid? SaveComment(Comment model) => (Guid)Save(model);
     public string DeleteComment(Guid? commentID) => Delete<Comment>(commentID);
 
-    public string BatchDeleteComment(Guid?[] ids)
-    {
-        Delete<Comment>(ids.Cast<object>());
-        return "";
-    }
+    public string BatchDeleteComment(Guid?[] ids) => DeleteAll<Comment>(ids);
 }

@@ -97,11 +97,7 @@ public class CompanyService : BaseService
         foreach (var row in Db.Set<T>().Where(r => r.OriginalCompanyID == original)) (row.CompanyID, row.OriginalCompanyID) = (original, null);
     }
 
-    public string SaveContact(Contact param)
-    {
-        Save(param);
-        return "";
-    }
+    public string SaveContact(Contact param) => Saved(param);
 
     public string DelContact(Guid? contactId) => Delete<Contact>(contactId);
 
@@ -110,11 +106,7 @@ public class CompanyService : BaseService
 
     public Contact GetContact(Guid? contactId) => Get<Contact>(contactId);
 
-    public string SaveCompanyAddress(CompanyAddress model)
-    {
-        Save(model);
-        return "";
-    }
+    public string SaveCompanyAddress(CompanyAddress model) => Saved(model);
 
     public CompanyAddress GetCompanyAddress(Guid? id) => Get<CompanyAddress>(id);
 
@@ -142,11 +134,7 @@ public class CompanyService : BaseService
         Db.SaveChanges();
     }
 
-    public async Task<string> SaveCompanyExpressAccount(CompanyExpressAccountDto dto)
-    {
-        Save(Map(dto, Get<CompanyExpressAccount>(dto.ID) ?? new CompanyExpressAccount()));
-        return "";
-    }
+    public async Task<string> SaveCompanyExpressAccount(CompanyExpressAccountDto dto) => Saved(Map(dto, Get<CompanyExpressAccount>(dto.ID) ?? new CompanyExpressAccount()));
 
     public async Task<string> DeleteCompanyExpressAccount(Guid id) => Delete<CompanyExpressAccount>(id);
 

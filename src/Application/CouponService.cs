@@ -19,11 +19,7 @@ public class CouponService : BaseService
     public async Task<CouponEx> GetCouponDetail(Guid? couponID) =>
         Get<Coupon>(couponID) is { } coupon ? Map(coupon, new CouponEx { Links = Db.Set<CouponLink>().Where(l => l.CouponID == coupon.ID).OrderByDescending(l => l.CreateTime).ToList() }) : null;
 
-    public string SaveCouponLink(CouponLink dto)
-    {
-        Save(dto);
-        return "";
-    }
+    public string SaveCouponLink(CouponLink dto) => Saved(dto);
 
     public string DeleteCouponLink(int? id) => Delete<CouponLink>(id);
 

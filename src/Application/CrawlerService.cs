@@ -15,11 +15,7 @@ public class CrawlerService : BaseService
     public Guid? SaveCrawler(Guid? id, CrawlerInputDto model) => (Guid)Save(Map(model, Get<Crawler>(id) ?? new Crawler()));
     public string DeleteCrawler(Guid? id) => Delete<Crawler>(id);
 
-    public string BatchDeleteCrawler(Guid?[] ids)
-    {
-        Delete<Crawler>(ids.Cast<object>());
-        return "";
-    }
+    public string BatchDeleteCrawler(Guid?[] ids) => DeleteAll<Crawler>(ids);
 
     public List<string> GetBlackIPList() => Db.Set<Crawler>().Where(c => c.CrawlerType == Black).Select(c => c.IP).Distinct().OrderBy(ip => ip).ToList();
 
@@ -76,11 +72,7 @@ public class CrawlerService : BaseService
 
     public UserAgent GetUserAgent(Guid? id) => Get<UserAgent>(id);
 
-    public string SaveUserAgent(UserAgent model)
-    {
-        Save(model);
-        return "";
-    }
+    public string SaveUserAgent(UserAgent model) => Saved(model);
 
     public string DeleteUserAgent(Guid? id) => Delete<UserAgent>(id);
 }

@@ -8,15 +8,7 @@ public class CustomPriceService : BaseService
 
     public CustomPrice GetCustomPrice(int? productID) => Get<CustomPrice>(productID);
 
-    public string SaveCustomPrice(CustomPriceInputDto model)
-    {
-        Save(Map(model, Get<CustomPrice>(model.ProductID) ?? new CustomPrice()));
-        return "";
-    }
+    public string SaveCustomPrice(CustomPriceInputDto model) => Saved(Map(model, Get<CustomPrice>(model.ProductID) ?? new CustomPrice()));
 
-    public string DelCustomPrice(int?[] productIDs)
-    {
-        Delete<CustomPrice>(productIDs.Cast<object>());
-        return "";
-    }
+    public string DelCustomPrice(int?[] productIDs) => DeleteAll<CustomPrice>(productIDs);
 }

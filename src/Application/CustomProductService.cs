@@ -40,9 +40,5 @@ public class CustomProductService : BaseService
         return "";
     }
 
-    public string DelCustomProduct(CustomProductListInputDto result)
-    {
-        Delete<CustomProduct>(result.Items.Select(i => (object)i.ProductID));
-        return "";
-    }
+    public string DelCustomProduct(CustomProductListInputDto result) => DeleteAll<CustomProduct>(result.Items.Select(i => i.ProductID));
 }

@@ -3,11 +3,7 @@ namespace Valrelio.Application;
 /// <summary>快递公司</summary>
 public class ExpressService : BaseService
 {
-    public async Task<string> AddExpressAsync(AddExpressDto dto)
-    {
-        Save(Map(dto, new Express()));
-        return "";
-    }
+    public async Task<string> AddExpressAsync(AddExpressDto dto) => Saved(Map(dto, new Express()));
 
     public async Task<string> UpdateExpressAsync(UpdateExpressDto dto)
     {

@@ -12,11 +12,7 @@ public class FreightTemplateService : BaseService
 
     public FreightPricing GetFreightPricingDetail(string code) => Get<FreightPricing>(code);
 
-    public string SaveFreightPricing(FreightPricing model)
-    {
-        Save(model);
-        return "";
-    }
+    public string SaveFreightPricing(FreightPricing model) => Saved(model);
 
     /// <summary>导入上传表格（列 Code、Name、FirstWeight、FirstPrice、AddWeight、AddPrice），按 Code 新增或更新</summary>
     public string BatchImportFreightPricing() => Import<FreightPricing>(row => !string.IsNullOrWhiteSpace(row.Code) && Save(row) != null, "缺少编码");
@@ -31,11 +27,7 @@ public class FreightTemplateService : BaseService
 
     public FreightTemplate GetFreightTemplateDetail(int id) => Get<FreightTemplate>(id);
 
-    public string SaveFreightTemplate(FreightTemplate model)
-    {
-        Save(model);
-        return "";
-    }
+    public string SaveFreightTemplate(FreightTemplate model) => Saved(model);
 
     public string DelFreightTemplate(int? id) => Delete<FreightTemplate>(id);
 

@@ -8,11 +8,7 @@ public class MailboxService : BaseService
 
     public Mailbox GetMailbox(Guid? id) => Get<Mailbox>(id);
 
-    public string SaveMailbox(Mailbox model)
-    {
-        Save(model);
-        return "";
-    }
+    public string SaveMailbox(Mailbox model) => Saved(model);
 
     public string DeleteMailbox(Guid? id) => Delete<Mailbox>(id);
 }

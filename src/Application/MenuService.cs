@@ -21,11 +21,7 @@ public class MenuService : BaseService, IMenuService
     public Menu GetMenu(Guid? menuID) => Get<Menu>(menuID);
     public RouteDto GetRoute(Guid? routeID) => Get<Menu>(routeID) is { } m ? Map(m, new RouteDto()) : null;
 
-    public string SaveMenu(Menu model)
-    {
-        Save(model);
-        return "";
-    }
+    public string SaveMenu(Menu model) => Saved(model);
 
     /// <summary>保存路由；新路由按父菜单编码取下一个编码</summary>
     public string SaveRoute(RouteDto model)

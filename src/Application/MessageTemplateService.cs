@@ -10,11 +10,7 @@ public class MessageTemplateService : BaseService
     public PageResult<MessageTemplate> GetMessageTemplateList(MessageTemplateQuery query) =>
         Db.Set<MessageTemplate>().Where(t => string.IsNullOrEmpty(query.Code) || t.Code.Contains(query.Code)).OrderByDescending(t => t.CreateTime).ToPageResult(query);
 
-    public string SaveMessageTemplate(Guid? templateID, MsgTemplateInputDto model)
-    {
-        Save(Map(model, Get<MessageTemplate>(templateID) ?? new MessageTemplate()));
-        return "";
-    }
+    public string SaveMessageTemplate(Guid? templateID, MsgTemplateInputDto model) => Saved(Map(model, Get<MessageTemplate>(templateID) ?? new MessageTemplate()));
 
     public MessageTemplate GetMessageTemplateDetail(Guid? templateID) => Get<MessageTemplate>(templateID);
     public string DelMessageTemplate(Guid? templateID) => Delete<MessageTemplate>(templateID);

@@ -12,9 +12,5 @@ public class PopularSearchesService : BaseService
     public PageResult<PopularSearches> GetPopularSearchesPageList(PopularSearchesQuery query) =>
         Db.Set<PopularSearches>().Where(p => string.IsNullOrEmpty(query.Keyword) || p.Keyword.Contains(query.Keyword)).OrderBy(p => p.Sort).ThenByDescending(p => p.CreateTime).ToPageResult(query);
 
-    public string DelPopularSearches(int?[] ids)
-    {
-        Delete<PopularSearches>(ids.Cast<object>());
-        return "";
-    }
+    public string DelPopularSearches(int?[] ids) => DeleteAll<PopularSearches>(ids);
 }

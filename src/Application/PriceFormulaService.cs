@@ -8,11 +8,7 @@ public class PriceFormulaService : BaseService
 
     public PriceFormula GetPriceFormula(Guid? formulaID) => Get<PriceFormula>(formulaID);
 
-    public string SavePriceFormula(PriceFormula priceFormula)
-    {
-        Save(priceFormula);
-        return "";
-    }
+    public string SavePriceFormula(PriceFormula priceFormula) => Saved(priceFormula);
 
     public string DeletePriceFormula(Guid? formulaID) => Delete<PriceFormula>(formulaID);
 }

@@ -8,11 +8,7 @@ public class ProductDescriptionService : BaseService
 
     public ProductDescription GetProductDescription(int? id) => Get<ProductDescription>(id);
 
-    public async Task<string> SaveProductDescription(ProductDescription model)
-    {
-        Save(model);
-        return "";
-    }
+    public async Task<string> SaveProductDescription(ProductDescription model) => Saved(model);
 
     public string DeleteProductDescription(int? id) => Delete<ProductDescription>(id);
 
@@ -42,11 +38,7 @@ public class ProductDescriptionService : BaseService
         MapPage<ProductDescriptionNeedUpdate, ProductDescriptionNeedUpdateDto>(Db.Set<ProductDescriptionNeedUpdate>().Where(n => param.ProductID == null || n.ProductID == param.ProductID)
             .OrderByDescending(n => n.CreateTime).ToPageResult(param));
 
-    public async Task<string> DelProductDescriptionNeedUpdate(List<Guid> ids)
-    {
-        Delete<ProductDescriptionNeedUpdate>(ids.Cast<object>());
-        return "";
-    }
+    public async Task<string> DelProductDescriptionNeedUpdate(List<Guid> ids) => DeleteAll<ProductDescriptionNeedUpdate>(ids);
 
     /// <summary>导入上传表格（列 Keyword、Replacement）</summary>
     public async Task<string> UploadProductDescriptionKeywords(IFormFile file) =>
@@ -56,15 +48,7 @@ public class ProductDescriptionService : BaseService
         MapPage<ProductDescriptionKeyword, ProductDescriptionKeywordPageListItemDto>(Db.Set<ProductDescriptionKeyword>().Where(k => string.IsNullOrEmpty(viewModel.Keyword) || k.Keyword.Contains(viewModel.Keyword))
             .OrderByDescending(k => k.CreateTime).ToPageResult(viewModel));
 
-    public async Task<string> AddProductDescriptionKeyword(AddProductDescriptionKeywordViewModel viewModel)
-    {
-        Save(Map(viewModel, new ProductDescriptionKeyword()));
-        return "";
-    }
+    public async Task<string> AddProductDescriptionKeyword(AddProductDescriptionKeywordViewModel viewModel) => Saved(Map(viewModel, new ProductDescriptionKeyword()));
 
-    public async Task<string> DeleteProductDescriptionKeywords(List<Guid> ids)
-    {
-        Delete<ProductDescriptionKeyword>(ids.Cast<object>());
-        return "";
-    }
+    public async Task<string> DeleteProductDescriptionKeywords(List<Guid> ids) => DeleteAll<ProductDescriptionKeyword>(ids);
 }

@@ -46,11 +46,7 @@ public class ProductService : BaseService
         return "";
     }
 
-    public async Task<string> BatchDeleteTProductByID(int?[] ids)
-    {
-        Delete<TProduct>(ids.Cast<object>());
-        return "";
-    }
+    public async Task<string> BatchDeleteTProductByID(int?[] ids) => DeleteAll<TProduct>(ids);
 
     public async Task<string> BatchDeleteTProductByOwnSite(string ownSite)
     {

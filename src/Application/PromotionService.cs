@@ -8,11 +8,7 @@ public class PromotionService : BaseService
 
     public Promotion GetDetail(int? pId) => Get<Promotion>(pId);
 
-    public string SavePromotion(Promotion param)
-    {
-        Save(param);
-        return "";
-    }
+    public string SavePromotion(Promotion param) => Saved(param);
 
     public string DelPromotion(int? pId) => Delete<Promotion>(pId);
 }

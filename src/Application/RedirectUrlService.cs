@@ -8,11 +8,7 @@ public class RedirectUrlService : BaseService
 
     public RedirectUrl GetRedirectUrl(Guid? id) => Get<RedirectUrl>(id);
 
-    public string SaveRedirectUrl(RedirectUrl model)
-    {
-        Save(model);
-        return "";
-    }
+    public string SaveRedirectUrl(RedirectUrl model) => Saved(model);
 
     public string DeleteRedirectUrl(Guid? id) => Delete<RedirectUrl>(id);
 

@@ -10,9 +10,5 @@ public class SEOkeywordService : BaseService
     public int? SaveSEOkeyword(SEOkeyword model) => (int)Save(model);
     public string DeleteSEOkeyword(int id) => Delete<SEOkeyword>(id);
 
-    public string BatchDeleteSEOkeyword(int[] ids)
-    {
-        Delete<SEOkeyword>(ids.Cast<object>());
-        return "";
-    }
+    public string BatchDeleteSEOkeyword(int[] ids) => DeleteAll<SEOkeyword>(ids);
 }

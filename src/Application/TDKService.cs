@@ -31,11 +31,7 @@ public class TDKService : BaseService
         return Db.Set<TDKMap>().FirstOrDefault(m => config.Contains(m.TDKID) && m.PageKind == 0 && m.Name == mainCategoryName);
     }
 
-    public string SaveTDKMap(TDKMap model)
-    {
-        Save(model);
-        return "";
-    }
+    public string SaveTDKMap(TDKMap model) => Saved(model);
 
     public string DeleteTDKMap(Guid? mapID) => Delete<TDKMap>(mapID);
 
@@ -55,9 +51,5 @@ public class TDKService : BaseService
         }, "缺少页面名");
     }
 
-    public string BatchDeleteTDKMap(Guid?[] ids)
-    {
-        Delete<TDKMap>(ids.Cast<object>());
-        return "";
-    }
+    public string BatchDeleteTDKMap(Guid?[] ids) => DeleteAll<TDKMap>(ids);
 }

@@ -8,19 +8,11 @@ public class TManufacturerService : BaseService
 
     public TManufacturer GetTManufacturer(int? id) => Get<TManufacturer>(id);
 
-    public string SaveTManufacturer(int? id, TManufacturerInputDto model)
-    {
-        Save(Map(model, Get<TManufacturer>(id) ?? new TManufacturer()));
-        return "";
-    }
+    public string SaveTManufacturer(int? id, TManufacturerInputDto model) => Saved(Map(model, Get<TManufacturer>(id) ?? new TManufacturer()));
 
     public string DeleteTManufacturer(int? id) => Delete<TManufacturer>(id);
 
-    public string BatchDeleteTManufacturer(int?[] ids)
-    {
-        Delete<TManufacturer>(ids.Cast<object>());
-        return "";
-    }
+    public string BatchDeleteTManufacturer(int?[] ids) => DeleteAll<TManufacturer>(ids);
 
     /// <summary>导入上传表格（列 ManufacturerName、Sort）</summary>
     public string BatchImportTManufacturer() => Import<TManufacturer>(row => !string.IsNullOrWhiteSpace(row.ManufacturerName) && Save(row) != null, "缺少品牌名");

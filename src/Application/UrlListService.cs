@@ -17,9 +17,5 @@ public abstract class UrlListService<T> : BaseService where T : class, IUrlRecor
     /// <summary>导入上传表格（列 Url）；返回空地址的行号</summary>
     public string BatchUploadUrl() => Import<T>(row => !string.IsNullOrWhiteSpace(row.Url) && SaveUrl(row.Url.Trim()) != null, "缺少地址");
 
-    public string DelUrls(System.Collections.IEnumerable ids)
-    {
-        Delete<T>(ids.Cast<object>());
-        return "";
-    }
+    public string DelUrls(System.Collections.IEnumerable ids) => DeleteAll<T>(ids);
 }

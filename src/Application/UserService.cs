@@ -59,11 +59,7 @@ public class UserService : BaseService
     public List<User> GetUserList(string userName) => Db.Set<User>().Where(u => string.IsNullOrEmpty(userName) || u.UserName.Contains(userName)).OrderBy(u => u.UserName).ToList();
     public User GetMember(Guid? userID) => Get<User>(userID);
 
-    public string SaveMember(User user)
-    {
-        Save(user);
-        return "";
-    }
+    public string SaveMember(User user) => Saved(user);
 
     public string DeleteUser(Guid? userID) => Delete<User>(userID);
 

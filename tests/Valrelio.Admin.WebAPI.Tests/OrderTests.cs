@@ -91,7 +91,7 @@ public class OrderTests(ApiFixture api)
         Assert.Equal("Tracking 1Z999", (await api.Post<TemplateMessage>($"api/Order/PreviewDelivery/{id}", null)).Body);
         Assert.Equal((2, "/res/a.pdf"), (await Detail(id)) is var o ? (o.State, o.DeliveryAttachments) : default);
         await Task.Delay(300);
-        Assert.Contains($"Subject: Shipped {order.OrderNo}", File.ReadAllText(Path.Combine(ApiFixture.Root, "stubs/smtp.log")));
+        Assert.Contains($"Subject: Shipped {order.OrderNo}", File.ReadAllText(Path.Combine(Path.GetTempPath(), "valrelio-smtp.log")));
         api.Db(db => db.Remove(db.Find<Mailbox>(box)));
 
         Assert.Equal("", await api.Post<string>("api/Order/SaveFollowRecord", new { BillID = id, Remark = "已催款" }));

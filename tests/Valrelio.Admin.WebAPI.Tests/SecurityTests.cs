@@ -107,7 +107,7 @@ public class SecurityTests(ApiFixture api)
         Assert.Equal(2525, (await api.Get<Mailbox>($"api/Mailbox/GetMailbox?id={box.ID}")).Port);
         Assert.Equal("", await api.Post<string>($"api/User/ResendActivation?userID={id}", null));
         await Task.Delay(300);
-        Assert.Contains($"Subject: Activate {name}", File.ReadAllText(Path.Combine(ApiFixture.Root, "stubs/smtp.log")));
+        Assert.Contains($"Subject: Activate {name}", File.ReadAllText(Path.Combine(Path.GetTempPath(), "valrelio-smtp.log")));
 
         Assert.Equal("", await api.Delete($"api/Mailbox/DeleteMailbox/{box.ID}"));
         Assert.Equal("", await api.Delete($"api/MessageTemplate/DelMessageTemplate/{template.ID}"));
