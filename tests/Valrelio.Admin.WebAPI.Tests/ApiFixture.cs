@@ -11,6 +11,8 @@ namespace Valrelio.Admin.WebAPI.Tests;
 public class ApiFixture : IDisposable
 {
     public static readonly string Root = FindRoot();
+    /// <summary>The seed admin that the fixture signs in as.</summary>
+    public static readonly Guid Admin = new("00000000-0000-0000-0000-000000000001");
     readonly string dbFile = Path.Combine(Path.GetTempPath(), $"valrelio-test-{Guid.NewGuid():N}.db");
     public WebApplicationFactory<Program> Factory { get; }
     public HttpClient Client { get; }
@@ -68,6 +70,9 @@ public class ApiFixture : IDisposable
         var form = new MultipartFormDataContent { { new ByteArrayContent(content), "file", fileName } };
         return await Read<T>(await Client.PostAsync(url, form));
     }
+
+    /// <summary>Uploads CSV text as a .csv file.</summary>
+    public Task<T> UploadCsv<T>(string url, string csv) => Upload<T>(url, "upload.csv", System.Text.Encoding.UTF8.GetBytes(csv));
 
     public async Task<string> Delete(string url) => await Read<string>(await Client.DeleteAsync(url));
 

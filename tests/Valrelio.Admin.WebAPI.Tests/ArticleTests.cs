@@ -1,4 +1,3 @@
-using System.Text;
 using RAZR.DB;
 using Valrelio.Entity;
 
@@ -51,7 +50,7 @@ public class ArticleTests(ApiFixture api)
     {
         await api.Post<Guid>("api/Article/SaveArticle", new { Title = "已发布文章", State = 1, Url = "/blog/published" });
         await api.Post<Guid>("api/Article/SaveArticle", new { Title = "草稿文章", State = 0, Url = "/blog/draft" });
-        Assert.Equal("第 3 行未找到文章", await api.Upload<string>("api/Article/UploadHandPickArticles", "picks.csv", Encoding.UTF8.GetBytes("Title\n已发布文章\n不存在\n")));
+        Assert.Equal("第 3 行未找到文章", await api.UploadCsv<string>("api/Article/UploadHandPickArticles", "Title\n已发布文章\n不存在\n"));
         Assert.True(Assert.Single((await api.Get<PageResult<Article>>("api/Article/GetArticleList?Title=已发布文章")).ResultList).IsHandPick);
 
         Assert.Equal("", await api.Post<string>("api/Article/GenerateArticleXml", null));
@@ -106,7 +105,7 @@ public class ArticleTests(ApiFixture api)
     {
         Assert.StartsWith("/res/watermark/", await api.Upload<string>("api/Resource/SetWaterMark", "mark.png", [9]));
         Assert.Equal("请选择要上传的文件", (await api.Post<UploadResult>("api/Resource/UploadProductFile", null)).Message);
-        var bom = await api.Upload<List<BomDetail>>("api/Resource/UploadRFQ", "bom.csv", Encoding.UTF8.GetBytes("PartNo,Manufacturer,Quantity\nLM358DR,TI,100\nNE555P,TI,20\n"));
+        var bom = await api.UploadCsv<List<BomDetail>>("api/Resource/UploadRFQ", "PartNo,Manufacturer,Quantity\nLM358DR,TI,100\nNE555P,TI,20\n");
         Assert.Equal([("LM358DR", "TI", 100), ("NE555P", "TI", 20)], bom.Select(b => (b.PartNo, b.Manufacturer, b.Quantity)));
     }
 }

@@ -1,4 +1,3 @@
-using System.Text;
 using RAZR.DB;
 using Valrelio.Entity;
 
@@ -16,7 +15,7 @@ public class CatalogTests(ApiFixture api)
         Assert.Equal("树-运放", Assert.Single(await api.Get<List<CategoryOutputDto>>($"api/Category/GetChildCategorys?categoryID={main}")).CategoryName);
 
         api.Db(db => db.Add(new Product { PartNo = "POP-1", CreateTime = DateTime.Now }));
-        Assert.Equal("第 3 行的料号不存在", await api.Upload<string>("api/Category/ImportPopularProduct", "p.csv", Encoding.UTF8.GetBytes($"CategoryID,PartNo,Sort\n{main},POP-1,1\n{main},NOPE,2\n")));
+        Assert.Equal("第 3 行的料号不存在", await api.UploadCsv<string>("api/Category/ImportPopularProduct", $"CategoryID,PartNo,Sort\n{main},POP-1,1\n{main},NOPE,2\n"));
         Assert.Equal("", await api.Post<string>("api/Category/AddOrUpdatePopularProduct", new { CategoryID = main, ProductID = 5, PartNo = "POP-2", Sort = 2 }));
         var popular = (await api.Get<PageResult<PopularProductViewModel>>($"api/Category/GetPopularProductByPage?CategoryID={main}")).ResultList;
         Assert.Equal(["POP-1", "POP-2"], popular.Select(p => p.PartNo));

@@ -1,4 +1,3 @@
-using System.Text;
 using RAZR.DB;
 using Valrelio.Entity;
 
@@ -59,7 +58,7 @@ public class MonitoringTests(ApiFixture api)
         Assert.Equal("记录不存在", await api.Post<string>("api/Crawler/SetCrawlerType", new { IP = "10.9.9.3", CrawlerType = 0 }));
         Assert.DoesNotContain("10.9.9.3", await api.Get<List<string>>("api/Crawler/GetBlackIPList"));
 
-        Assert.Equal("第 3 行的 IP 无效", await api.Upload<string>("api/Crawler/BatchImportBlackIPList", "ips.csv", Encoding.UTF8.GetBytes("IP,Name\n10.9.9.4,spider\nnot-an-ip,x\n")));
+        Assert.Equal("第 3 行的 IP 无效", await api.UploadCsv<string>("api/Crawler/BatchImportBlackIPList", "IP,Name\n10.9.9.4,spider\nnot-an-ip,x\n"));
         Assert.Contains("10.9.9.4", await api.Get<List<string>>("api/Crawler/GetBlackIPList"));
 
         Assert.Equal("", await api.Delete($"api/Crawler/DeleteCrawler/{id}"));

@@ -1,4 +1,3 @@
-using System.Text;
 using NPOI.XSSF.UserModel;
 using RAZR.DB;
 using Valrelio.Entity;
@@ -135,9 +134,9 @@ public class OrderTests(ApiFixture api)
         Assert.True(analysis.BySaler.Single(s => s.Key == "admin").OrderCount >= 3);
         Assert.Equal(analysis.BySaler.Sum(s => s.Amount), analysis.ByMonth.Sum(s => s.Amount));
 
-        Assert.Equal("", await api.Upload<string>("api/Report/ImportInquiry", "i.csv", Encoding.UTF8.GetBytes("Date,Count\n2025-03-01,4\n2025-03-02,6\n")));
+        Assert.Equal("", await api.UploadCsv<string>("api/Report/ImportInquiry", "Date,Count\n2025-03-01,4\n2025-03-02,6\n"));
         Assert.Equal(10, (await api.Get<InquiryViewModel>("api/Report/Inquiry?StartTime=2025-03-01&EndTime=2025-03-31")).Total);
-        Assert.Equal("", await api.Upload<string>("api/Report/ImportOnlineOrder", "o.csv", Encoding.UTF8.GetBytes("Date,OrderCount,Amount\n2025-03-01,2,150.5\n")));
+        Assert.Equal("", await api.UploadCsv<string>("api/Report/ImportOnlineOrder", "Date,OrderCount,Amount\n2025-03-01,2,150.5\n"));
         Assert.Equal((2, 150.5m), (await api.Get<OnlineOrderViewModel>("api/Report/OnlineOrder?StartTime=2025-03-01&EndTime=2025-03-31")) is var o ? (o.TotalOrders, o.TotalAmount) : default);
     }
 }

@@ -1,4 +1,3 @@
-using System.Text;
 using RAZR.DB;
 using Valrelio.Entity;
 
@@ -35,7 +34,7 @@ public class PricingTests(ApiFixture api)
         var link = $"/p/{kind}-1";
         Assert.Equal("", await api.Post<string>($"api/{kind}/Add{kind}?linkUrl={link}", null));
         Assert.Equal("该链接已存在", await api.Post<string>($"api/{kind}/Add{kind}?linkUrl={link}", null));
-        Assert.Equal("", await api.Upload<string>($"api/{kind}/BatchUpload{kind}", "f.csv", Encoding.UTF8.GetBytes($"Url\n/p/{kind}-2\n{link}\n")));
+        Assert.Equal("", await api.UploadCsv<string>($"api/{kind}/BatchUpload{kind}", $"Url\n/p/{kind}-2\n{link}\n"));
         var list = (await api.Get<PageResult<PriceFilter>>($"api/{kind}/Get{kind}PageList?Url=/p/{kind}-")).ResultList;
         Assert.Equal(2, list.Count);
         Assert.Equal("", await api.Post<string>($"api/{kind}/Del{kind}", list.Select(f => (int?)f.ID)));
@@ -74,7 +73,7 @@ public class PricingTests(ApiFixture api)
     [Fact]
     public async Task Freight_pricing_templates_gears_and_countries()
     {
-        Assert.Equal("第 3 行缺少编码", await api.Upload<string>("api/FreightTemplate/BatchImportFreightPricing", "f.csv", Encoding.UTF8.GetBytes("Code,Name,FirstWeight,FirstPrice,AddWeight,AddPrice\nFP-DHL,DHL,0.5,20,0.5,5\n,空,0,0,0,0\n")));
+        Assert.Equal("第 3 行缺少编码", await api.UploadCsv<string>("api/FreightTemplate/BatchImportFreightPricing", "Code,Name,FirstWeight,FirstPrice,AddWeight,AddPrice\nFP-DHL,DHL,0.5,20,0.5,5\n,空,0,0,0,0\n"));
         Assert.Equal("", await api.Post<string>("api/FreightTemplate/SaveFreightPricing", new { Code = "FP-DHL", Name = "DHL 快递", FirstWeight = 0.5m, FirstPrice = 22m }));
         Assert.Equal(22m, (await api.Get<FreightPricing>("api/FreightTemplate/GetFreightPricingDetail?code=FP-DHL")).FirstPrice);
         foreach (var gear in new[] { 2m, 0.5m, 2m })

@@ -6,8 +6,6 @@ namespace Valrelio.Admin.WebAPI.Tests;
 [Collection("api")]
 public class ProcureTests(ApiFixture api)
 {
-    static readonly Guid Admin = new("00000000-0000-0000-0000-000000000001");
-
     async Task<PurchaseQuoteBom> StockQuote(string part, Guid buyer)
     {
         Assert.Equal("", await api.Post<string>("api/Procure/NoticeStock", new { BuyerID = buyer, PartNo = part, Qty = 10 }));
@@ -33,7 +31,7 @@ public class ProcureTests(ApiFixture api)
     [InlineData("RebateAmount", 2, "返点金额不正确")]
     public async Task Quote_lines_are_refused_when_a_rule_fails(string field, object value, string message)
     {
-        var bom = await StockQuote("RULE-" + Guid.NewGuid().ToString("N")[..6], Admin);
+        var bom = await StockQuote("RULE-" + Guid.NewGuid().ToString("N")[..6], ApiFixture.Admin);
         var dto = System.Text.Json.JsonSerializer.SerializeToNode(Valid(bom.ID));
         dto[field] = System.Text.Json.Nodes.JsonValue.Create(value);
         Assert.Equal(message, await api.Post<string>("api/Procure/UpdateQuote", dto));
@@ -47,16 +45,16 @@ public class ProcureTests(ApiFixture api)
 
         var rfq = await api.Post<Guid?>("api/RFQ/SaveRFQ", new { BomNo = "PQ-RFQ", Details = new[] { new { PartNo = "PQ-1", Quantity = 10 }, new { PartNo = "PQ-2", Quantity = 10 } } });
         var bdids = (await api.Get<BomUpdateInputDto>($"api/RFQ/GetRFQDetail?BMID={rfq}")).Details.Select(d => d.BDID);
-        Assert.Equal("", await api.Post<string>("api/Procure/NoticeCheckPrice", new { BuyerID = Admin, BDIDs = bdids }));
+        Assert.Equal("", await api.Post<string>("api/Procure/NoticeCheckPrice", new { BuyerID = ApiFixture.Admin, BDIDs = bdids }));
         var boms = (await api.Get<PageResult<PurchaseQuoteBom>>("api/Procure/GetPurchaseQuoteBomPage?PartNo=PQ-")).ResultList;
         Assert.Equal("物料个数与询价单个数不符合", await api.Post<string>("api/Procure/BulkUpdateQuote", new[] { Valid(boms[0].ID) }));
         Assert.Equal("报价未填写完整", await api.Post<string>("api/Procure/QuoteAsync", new[] { boms[0].QuoteID }));
         Assert.Equal("", await api.Post<string>("api/Procure/BulkUpdateQuote", boms.Select(b => Valid(b.ID))));
         Assert.Equal("", await api.Post<string>("api/Procure/QuoteAsync", new[] { boms[0].QuoteID }));
         Assert.Equal(1, (await api.Get<PurchaseQuote>($"api/Procure/GetQuoteByIdAsync?id={boms[0].QuoteID}")).State);
-        Assert.Single((await api.Get<PageResult<PurchaseQuote>>($"api/Procure/GetPurchaseQuotePage?State=1&BuyerID={Admin}")).ResultList);
+        Assert.Single((await api.Get<PageResult<PurchaseQuote>>($"api/Procure/GetPurchaseQuotePage?State=1&BuyerID={ApiFixture.Admin}")).ResultList);
 
-        var single = await StockQuote("PQ-SINGLE", Admin);
+        var single = await StockQuote("PQ-SINGLE", ApiFixture.Admin);
         Assert.Equal("", await api.Post<string>("api/Procure/UpdateQuote", Valid(single.ID)));
         Assert.Equal("", await api.Post<string>($"api/Procure/NoStock?id={single.QuoteID}", null));
         Assert.Equal(2, (await api.Get<PurchaseQuote>($"api/Procure/GetQuoteByIdAsync?id={single.QuoteID}")).State);

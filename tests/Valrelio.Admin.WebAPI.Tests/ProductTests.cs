@@ -10,8 +10,6 @@ namespace Valrelio.Admin.WebAPI.Tests;
 [Collection("api")]
 public class ProductTests(ApiFixture api)
 {
-    static byte[] Csv(string text) => Encoding.UTF8.GetBytes(text);
-
     int SeedProduct(string partNo, int? stock = 10, decimal? price = 1.5m, int? mfg = null) =>
         api.Db(db => db.Add(new Product { PartNo = partNo, Stock = stock, Price = price, Url = "/p/" + partNo, ManufacturerID = mfg, CreateTime = DateTime.Now }).Entity).ID;
 
@@ -54,7 +52,7 @@ public class ProductTests(ApiFixture api)
     [Fact]
     public async Task Promoted_products_are_imported_moved_exported_and_deleted_per_site()
     {
-        Assert.Equal("第 3 行缺少料号", await api.Upload<string>("api/Product/BatchImportTProduct", "t.csv", Csv("PartNo,ManufacturerName,OwnSite\nTP-1,TI,site-a\n,TI,site-a\nTP-2,ST,site-a\nTP-3,ST,site-b\n")));
+        Assert.Equal("第 3 行缺少料号", await api.UploadCsv<string>("api/Product/BatchImportTProduct", "PartNo,ManufacturerName,OwnSite\nTP-1,TI,site-a\n,TI,site-a\nTP-2,ST,site-a\nTP-3,ST,site-b\n"));
         var siteA = (await api.Get<PageResult<TProduct>>("api/Product/GetOProductPageList?OwnSite=site-a")).ResultList;
         Assert.Equal(2, siteA.Count);
         Assert.Equal("", await api.Post<string>("api/Product/BatchUpdateOwnSiteTProduct", new { OwnSite = "site-c", Ids = new[] { siteA[0].ID } }));
@@ -88,7 +86,7 @@ public class ProductTests(ApiFixture api)
         Assert.Single((await api.Get<PageResult<DailyNoStockProductPageListItemDto>>("api/Product/DailyNoStockProductPage?PartNo=NOSTOCK-1&State=1")).ResultList);
 
         var product = SeedProduct("REGION-1");
-        Assert.Equal("第 3 行的料号不存在", await api.Upload<string>("api/Product/UploadRegionProducts", "r.csv", Csv("PartNo,RegionID\nREGION-1,7\nNOPE,7\n")));
+        Assert.Equal("第 3 行的料号不存在", await api.UploadCsv<string>("api/Product/UploadRegionProducts", "PartNo,RegionID\nREGION-1,7\nNOPE,7\n"));
         Assert.Equal(product, Assert.Single((await api.Get<PageResult<RegionProduct>>("api/Product/RegionProductPage?RegionID=7")).ResultList).ProductID);
         var request = new HttpRequestMessage(HttpMethod.Delete, "api/Product/DeleteRegionProducts") { Content = JsonContent.Create(new[] { product }) };
         Assert.Equal("", await (await api.Client.SendAsync(request)).Content.ReadAsStringAsync());
@@ -98,9 +96,9 @@ public class ProductTests(ApiFixture api)
     [Fact]
     public async Task Descriptions_and_keywords_rewrite_descriptions()
     {
-        Assert.Equal("", await api.Upload<string>("api/ProductDescription/BatchImportProductDescription", "d.csv", Csv("ProductID,Description\n801,Cheap op amp by ACME\n802,ACME timer\n")));
+        Assert.Equal("", await api.UploadCsv<string>("api/ProductDescription/BatchImportProductDescription", "ProductID,Description\n801,Cheap op amp by ACME\n802,ACME timer\n"));
         Assert.Equal("", await api.Post<string>("api/ProductDescription/AddProductDescriptionKeyword", new { Keyword = "Cheap", Replacement = "Low-cost" }));
-        Assert.Equal("第 3 行缺少关键字", await api.Upload<string>("api/ProductDescription/UploadProductDescriptionKeywords", "k.csv", Csv("Keyword,Replacement\nACME,Valrelio\n,x\n")));
+        Assert.Equal("第 3 行缺少关键字", await api.UploadCsv<string>("api/ProductDescription/UploadProductDescriptionKeywords", "Keyword,Replacement\nACME,Valrelio\n,x\n"));
         Assert.Equal("", await api.Post<string>("api/ProductDescription/UpdateDescriptionAndReplaceKeywords", new[] { 801 }));
         var d801 = Assert.Single((await api.Get<PageResult<ProductDescription>>("api/ProductDescription/GetProductDescriptionPageList?ProductID=801")).ResultList);
         Assert.Equal("Low-cost op amp by Valrelio", d801.Description);
@@ -115,7 +113,7 @@ public class ProductTests(ApiFixture api)
         await api.Client.SendAsync(request);
         Assert.Equal(0, (await api.Get<PageResult<ProductDescriptionKeywordPageListItemDto>>("api/ProductDescription/ProductDescriptionKeywordPage")).TotalCount);
 
-        Assert.Equal("", await api.Upload<string>("api/ProductDescription/UploadNeedUpdateDescProductIds", "n.csv", Csv("ProductID\n901\n")));
+        Assert.Equal("", await api.UploadCsv<string>("api/ProductDescription/UploadNeedUpdateDescProductIds", "ProductID\n901\n"));
         var need = Assert.Single((await api.Get<PageResult<ProductDescriptionNeedUpdateDto>>("api/ProductDescription/GetProductDescriptionNeedUpdatePage?ProductID=901")).ResultList);
         request = new HttpRequestMessage(HttpMethod.Delete, "api/ProductDescription/DelProductDescriptionNeedUpdate") { Content = JsonContent.Create(new[] { need.ID }) };
         await api.Client.SendAsync(request);
@@ -133,7 +131,7 @@ public class ProductTests(ApiFixture api)
         var info = (await api.Get<List<ManufacturerOutputDto>>("api/Manufacturer/GetMfgList")).Single(m => m.ID == mfg);
         Assert.Equal((2, 12, true, "现货"), (info.ProductCount, info.StockQty, info.ShowInStock, info.StockRemark));
 
-        Assert.Equal("第 2 行缺少品牌名", await api.Upload<string>("api/TManufacturer/BatchImportTManufacturer", "t.csv", Csv("ManufacturerName,Sort\n,1\nT-Brand,2\n")));
+        Assert.Equal("第 2 行缺少品牌名", await api.UploadCsv<string>("api/TManufacturer/BatchImportTManufacturer", "ManufacturerName,Sort\n,1\nT-Brand,2\n"));
         var brand = Assert.Single((await api.Get<PageResult<TManufacturer>>("api/TManufacturer/GetTManufacturerPageList?ManufacturerName=T-Brand")).ResultList);
         Assert.Equal("", await api.Post<string>($"api/TManufacturer/SaveTManufacturer?id={brand.ID}", new { ManufacturerName = "T-Brand", Sort = 9 }));
         Assert.Equal(9, (await api.Get<TManufacturer>($"api/TManufacturer/GetTManufacturer?id={brand.ID}")).Sort);

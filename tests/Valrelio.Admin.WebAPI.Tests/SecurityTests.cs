@@ -6,8 +6,6 @@ namespace Valrelio.Admin.WebAPI.Tests;
 [Collection("api")]
 public class SecurityTests(ApiFixture api)
 {
-    static readonly Guid Admin = new("00000000-0000-0000-0000-000000000001");
-
     [Fact]
     public async Task Admin_users_are_saved_listed_shown_and_deleted()
     {
@@ -29,7 +27,7 @@ public class SecurityTests(ApiFixture api)
     [Fact]
     public async Task Saler_sees_the_companies_assigned_to_him()
     {
-        api.Db(db => db.Add(new Company { ID = Guid.NewGuid(), CompanyName = "华强电子", SalerID = Admin }));
+        api.Db(db => db.Add(new Company { ID = Guid.NewGuid(), CompanyName = "华强电子", SalerID = ApiFixture.Admin }));
         api.Db(db => db.Add(new Company { ID = Guid.NewGuid(), CompanyName = "别人的客户", SalerID = Guid.NewGuid() }));
         var companies = await api.Get<List<Company>>("api/User/GetSalerCompanyList");
         Assert.Contains(companies, c => c.CompanyName == "华强电子");
@@ -49,8 +47,8 @@ public class SecurityTests(ApiFixture api)
         Assert.True(node.Children.Single(c => c.ID == action).Checked);
         Assert.False(node.Children.Single(c => c.ID == other).Checked);
 
-        Assert.Equal("", await api.Post<string>($"api/User/SaveUserRole?userID={Admin}", new[] { role }));
-        Assert.Contains(Admin, (await api.Get<List<RoleEx>>("api/User/GetRoleList")).Single(r => r.ID == role).UserIds);
+        Assert.Equal("", await api.Post<string>($"api/User/SaveUserRole?userID={ApiFixture.Admin}", new[] { role }));
+        Assert.Contains(ApiFixture.Admin, (await api.Get<List<RoleEx>>("api/User/GetRoleList")).Single(r => r.ID == role).UserIds);
         Assert.Equal([action], await api.Get<List<Guid?>>("api/User/GetUserActionAuthorize"));
         Assert.True(await api.Get<bool>($"api/User/CheckUserActionAuthorize?actionId={action}"));
         Assert.False(await api.Get<bool>($"api/User/CheckUserActionAuthorize?actionId={other}"));
@@ -58,9 +56,9 @@ public class SecurityTests(ApiFixture api)
 
         await api.Post<string>("api/Role/SaveRoleUser", new { RoleID = role, UserIds = Array.Empty<Guid>() });
         Assert.Empty((await api.Get<PageResult<AdminUser>>($"api/Role/GetAdminPageList?roleID={role}")).ResultList);
-        await api.Post<string>("api/Role/SaveRoleUser", new { RoleID = role, UserIds = new[] { Admin } });
+        await api.Post<string>("api/Role/SaveRoleUser", new { RoleID = role, UserIds = new[] { ApiFixture.Admin } });
         Assert.Equal("admin", Assert.Single((await api.Get<PageResult<AdminUser>>($"api/Role/GetAdminPageList?roleID={role}")).ResultList).UserName);
-        await api.Post<string>($"api/User/SaveUserRole?userID={Admin}", Array.Empty<Guid>());
+        await api.Post<string>($"api/User/SaveUserRole?userID={ApiFixture.Admin}", Array.Empty<Guid>());
         Assert.Empty(await api.Get<List<Guid?>>("api/User/GetUserActionAuthorize"));
         Assert.Equal("", await api.Delete($"api/Role/DeleteRole/{role}"));
         Assert.Equal("", await api.Delete($"api/Menu/DelMenuAction/{other}"));

@@ -1,4 +1,3 @@
-using System.Text;
 using RAZR.DB;
 using Valrelio.Entity;
 
@@ -7,8 +6,6 @@ namespace Valrelio.Admin.WebAPI.Tests;
 [Collection("api")]
 public class SeoTests(ApiFixture api)
 {
-    static byte[] Csv(string text) => Encoding.UTF8.GetBytes(text);
-
     [Fact]
     public async Task Tdk_configs_hold_maps_found_by_main_category_and_imported_per_page_kind()
     {
@@ -17,11 +14,11 @@ public class SeoTests(ApiFixture api)
         Assert.Equal("{Name} 分类", (await api.Get<TDKConfig>($"api/TDK/GetTDKDetail?TDKID={config.ID}")).Title);
         Assert.Equal("IC 分类", (await api.Get<TDKMap>("api/TDK/GetMainCategoryTDKMapDetail?tdkCode=Category&mainCategoryName=集成电路")).Title);
 
-        Assert.Equal("第 3 行缺少页面名", await api.Upload<string>($"api/TDK/BatchUploadMFGDetailTDKMaps?TDKID={config.ID}", "maps.csv", Csv("Name,Title\nTI,德州仪器\n,空\n")));
-        Assert.Equal("", await api.Upload<string>($"api/TDK/BatchUploadArticleDetailTDKMaps?TDKID={config.ID}", "maps.csv", Csv("Name,Title\n选型指南,文章\n")));
-        Assert.Equal("", await api.Upload<string>($"api/TDK/BatchUploadChildCategoryDetailTDKMaps?TDKID={config.ID}", "maps.csv", Csv("Name,Title\n运放,二级\n")));
-        Assert.Equal("", await api.Upload<string>($"api/TDK/BatchUploadTDKMaps?TDKID={config.ID}", "maps.csv", Csv("Name,Title\n存储器,一级\n")));
-        Assert.Equal("TDK不存在", await api.Upload<string>($"api/TDK/BatchUploadTDKMaps?TDKID={Guid.NewGuid()}", "maps.csv", Csv("Name\nx\n")));
+        Assert.Equal("第 3 行缺少页面名", await api.UploadCsv<string>($"api/TDK/BatchUploadMFGDetailTDKMaps?TDKID={config.ID}", "Name,Title\nTI,德州仪器\n,空\n"));
+        Assert.Equal("", await api.UploadCsv<string>($"api/TDK/BatchUploadArticleDetailTDKMaps?TDKID={config.ID}", "Name,Title\n选型指南,文章\n"));
+        Assert.Equal("", await api.UploadCsv<string>($"api/TDK/BatchUploadChildCategoryDetailTDKMaps?TDKID={config.ID}", "Name,Title\n运放,二级\n"));
+        Assert.Equal("", await api.UploadCsv<string>($"api/TDK/BatchUploadTDKMaps?TDKID={config.ID}", "Name,Title\n存储器,一级\n"));
+        Assert.Equal("TDK不存在", await api.UploadCsv<string>($"api/TDK/BatchUploadTDKMaps?TDKID={Guid.NewGuid()}", "Name\nx\n"));
         var brand = Assert.Single((await api.Get<PageResult<TDKMap>>($"api/TDK/GetTDKMapPageList?TDKID={config.ID}&PageKind=3")).ResultList);
         Assert.Equal(["选型指南", "运放"], new[] { 1, 2 }.Select(k => api.Db(db => db.Set<TDKMap>().Single(m => m.TDKID == config.ID && m.PageKind == k).Name)));
         Assert.Equal("一级", (await api.Get<TDKMap>("api/TDK/GetMainCategoryTDKMapDetail?tdkCode=Category&mainCategoryName=存储器")).Title);
@@ -48,7 +45,7 @@ public class SeoTests(ApiFixture api)
         Assert.Equal(0, (await api.Get<PageResult<SEOkeyword>>("api/SEOkeyword/GetKeywordList?Keyword=seo-")).TotalCount);
 
         Assert.Equal("", await api.Post<string>("api/RedirectUrl/SaveRedirectUrl", new { FromUrl = "/old-a", ToUrl = "/new-a" }));
-        Assert.Equal("第 3 行缺少地址", await api.Upload<string>("api/RedirectUrl/BatchImportRedirectUrl", "r.csv", Csv("FromUrl,ToUrl,StatusCode\n/old-b,/new-b,302\n/old-c,,301\n")));
+        Assert.Equal("第 3 行缺少地址", await api.UploadCsv<string>("api/RedirectUrl/BatchImportRedirectUrl", "FromUrl,ToUrl,StatusCode\n/old-b,/new-b,302\n/old-c,,301\n"));
         var redirect = Assert.Single((await api.Get<PageResult<RedirectUrl>>("api/RedirectUrl/GetRedirectUrlPageList?FromUrl=/old-b")).ResultList);
         Assert.Equal(302, (await api.Get<RedirectUrl>($"api/RedirectUrl/GetRedirectUrl?id={redirect.ID}")).StatusCode);
         Assert.Equal("", await api.Delete($"api/RedirectUrl/DeleteRedirectUrl/{redirect.ID}"));
@@ -72,7 +69,7 @@ public class SeoTests(ApiFixture api)
         var url = $"https://shop.example/{controller}/p1";
         var id = await api.Post<int?>($"api/{controller}/SaveUrl?url={url}", null);
         Assert.Equal(id, await api.Post<int?>($"api/{controller}/SaveUrl?url={url}", null));
-        Assert.Equal("第 4 行缺少地址", await api.Upload<string>($"api/{controller}/BatchUploadUrl", "urls.csv", Csv($"Url\n{url}\nhttps://shop.example/{controller}/p2\n\"\"\n")));
+        Assert.Equal("第 4 行缺少地址", await api.UploadCsv<string>($"api/{controller}/BatchUploadUrl", $"Url\n{url}\nhttps://shop.example/{controller}/p2\n\"\"\n"));
         var page = await api.Get<PageResult<BingSubmission>>($"api/{controller}/GetPageList?Url=shop.example/{controller}");
         Assert.Equal(2, page.TotalCount);
         Assert.Equal("", await api.Delete($"api/{controller}/DeleteUrl/{id}"));
