@@ -18,7 +18,7 @@ public class JobRunner : IJob
         foreach (var task in db.Set<SysTask>().Where(t => t.Status == Entity.TaskStatus.Enabled).ToList()) await Schedule(task);
     }
 
-    public static Task Schedule(TaskJob job) => Schedule("job:" + job.Name, job.Name, job.Cron, job.Url, job.IsEnable);
+    public static Task Schedule(TaskJob job) => Schedule("job:" + job.ID, job.Name, job.Cron, job.Url, job.IsEnable);
     public static Task Schedule(SysTask task) => Schedule("task:" + task.ID, task.TaskName, task.Cron, task.Url, task.Status == Entity.TaskStatus.Enabled);
 
     /// <summary>先取消原调度，启用时按 Cron 重新调度</summary>

@@ -27,7 +27,7 @@ public class TaskJobService : BaseService
     {
         var job = Find(taskJobName);
         if (job == null) return "任务不存在";
-        JobRunner.Unschedule("job:" + job.Name).Wait();
+        JobRunner.Unschedule("job:" + job.ID).Wait();
         return Delete<TaskJob>(job.ID);
     }
 

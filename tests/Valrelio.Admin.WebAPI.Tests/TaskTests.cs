@@ -35,12 +35,12 @@ public class TaskTests(ApiFixture api)
     {
         Assert.Equal("Cron 表达式无效", await api.Post<string>("api/TaskJob/SaveTaskJob", new { Name = "同步汇率", Cron = "0 0 25 * * ?", Url = Up }));
         Assert.Equal("", await api.Post<string>("api/TaskJob/SaveTaskJob", new { Name = "同步汇率", Cron = "0 0 1 * * ?", Url = Up, IsEnable = true }));
-        Assert.True(await Scheduled("job:同步汇率"));
         var job = Assert.Single((await api.Get<PageResult<TaskJobListItemDto>>("api/TaskJob/GetTaskJobList?Name=同步汇率")).ResultList);
+        Assert.True(await Scheduled($"job:{job.ID}"));
         Assert.Equal(Up, (await api.Get<TaskJobDto>($"api/TaskJob/GetTaskJobDetail?taskId={job.ID}")).Url);
 
         Assert.Equal("", await api.Post<string>("api/TaskJob/EnableTaskJob", new { TaskJobName = "同步汇率", IsEnable = false }));
-        Assert.False(await Scheduled("job:同步汇率"));
+        Assert.False(await Scheduled($"job:{job.ID}"));
 
         Assert.Equal("", await api.Post<string>("api/TaskJob/RunTaskJob/同步汇率", null));
         Assert.Contains("State", (await api.Get<TaskJobLogDto>($"api/TraceLog/GetTaskJobLogDetail/{(await api.Get<PageResult<TaskJobLogListItemDto>>("api/TraceLog/GetTaskJobLogPageList?JobName=同步汇率&Success=true")).ResultList[0].ID}")).Result);
@@ -48,7 +48,14 @@ public class TaskTests(ApiFixture api)
         Assert.NotEqual("", await api.Post<string>("api/TaskJob/RunTaskJob/同步汇率", null));
         Assert.Single((await api.Get<PageResult<TaskJobLogListItemDto>>("api/TraceLog/GetTaskJobLogPageList?JobName=同步汇率&Success=false")).ResultList);
 
-        Assert.Equal("", await api.Delete("api/TaskJob/DeleteTaskJob/同步汇率"));
+        // 启用后改名再删除：同一个调度随之停止，不再以旧名写日志
+        await api.Post<string>("api/TaskJob/SaveTaskJob", new { job.ID, Name = "同步汇率", Cron = "* * * * * ?", Url = Up, IsEnable = true });
+        await api.Post<string>("api/TaskJob/SaveTaskJob", new { job.ID, Name = "汇率任务", Cron = "* * * * * ?", Url = Up, IsEnable = true });
+        Assert.Equal("", await api.Delete("api/TaskJob/DeleteTaskJob/汇率任务"));
+        await Task.Delay(500);
+        var logs = (await api.Get<PageResult<TaskJobLogListItemDto>>("api/TraceLog/GetTaskJobLogPageList?JobName=同步汇率")).TotalCount;
+        await Task.Delay(2000);
+        Assert.Equal(logs, (await api.Get<PageResult<TaskJobLogListItemDto>>("api/TraceLog/GetTaskJobLogPageList?JobName=同步汇率")).TotalCount);
         Assert.Equal("任务不存在", await api.Post<string>("api/TaskJob/RunTaskJob/同步汇率", null));
     }
 }
