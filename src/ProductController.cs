@@ -209,7 +209,7 @@ namespace Valrelio.Admin.WebAPI.Controllers
             string fileName = "VALRELIO_octopart_" + DateTime.Now.ToString("MMdd") + ".csv";
             string fileUrl = CommonUtils.GetMapPath("/res/platform/octopart" + fileName);
             // The file is written to disk on the server. It is not written into the HTTP response.
-            MiniExcel.SaveAs(fileUrl, exportList, excelType: ExcelType.CSV, configuration: config);
+            MiniExcel.SaveAs(fileUrl, exportList, excelType: ExcelType.CSV, configuration: config, overwriteFile: true);
             // The response carries only status 200 with no content, so callers receive no file.
             HttpResponseMessage response = new HttpResponseMessage();
             response.StatusCode = System.Net.HttpStatusCode.OK;
