@@ -130,7 +130,7 @@ public class OrderService : BaseService
         {
             Db.Set<SalesOrderLine>().Where(l => l.OrderID == order.ID).ToList().ForEach(l => l.OrderID = target.ID);
             Db.Set<Payments>().Where(p => p.OrderID == order.ID).ToList().ForEach(p => p.OrderID = target.ID);
-            (target.Freight, target.HandlingCharge, target.Allowance) = (target.Freight + order.Freight, target.HandlingCharge + order.HandlingCharge, target.Allowance + order.Allowance);
+            (target.Freight, target.HandlingCharge, target.Allowance, target.PaidAmount) = (target.Freight + order.Freight, target.HandlingCharge + order.HandlingCharge, target.Allowance + order.Allowance, target.PaidAmount + order.PaidAmount);
             (order.State, order.Remark) = (Cancelled, $"已合并至 {target.OrderNo}");
         }
         Db.SaveChanges();
@@ -180,7 +180,7 @@ public class OrderService : BaseService
     /// <summary>用模板 OrderPlaced 渲染下单邮件</summary>
     public TemplateMessage PreviewOrder(Guid? orderId) => Get<SalesOrder>(orderId) is { } o ? MessageTemplateService.Render("OrderPlaced", CustomerEmail(o), o) : null;
 
-    public async Task<string> ResendOrder(ConfirmDeliveryInputDto dto) => Send(PreviewOrder(dto.OrderID), "下单邮件模板不存在");
+    public async Task<string> ResendOrder(ConfirmDeliveryInputDto dto) => Send(PreviewOrder(dto.OrderID), "订单或下单邮件模板不存在");
 
     /// <summary>复制为新的待付款订单，明细相同</summary>
     public async Task<string> CopyOrder(Guid? orderID)
