@@ -62,7 +62,7 @@ public class RFQService : BaseService
     public async Task<string> SureQuote(SureQuoteInputDto result)
     {
         var message = PreviewQuote(result);
-        var sent = message == null ? "报价模板不存在" : MessageTemplateService.Send(message);
+        var sent = message == null ? "询价单或报价模板不存在" : MessageTemplateService.Send(message);
         return sent != "" ? sent : MarkQuoted(result.BMID);
     }
 
