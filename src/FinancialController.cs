@@ -11,6 +11,7 @@ namespace Valrelio.Admin.WebAPI.Controllers
 {
 	[Route("api/[controller]/[action]")]
 	[ApiController]
+	[Authorize]
 	public class FinancialController : ControllerBase
 	{
 		private readonly FinancialService service;
@@ -27,7 +28,6 @@ namespace Valrelio.Admin.WebAPI.Controllers
 		}
 
 		[HttpGet]
-		[AllowAnonymous]
 		public async Task<IActionResult> ExportSalesDetailReportToExcel([FromQuery] SalesDetailReportDto dto)
 		{
 			try

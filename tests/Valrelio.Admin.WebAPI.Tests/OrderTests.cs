@@ -1,3 +1,4 @@
+using System.Net;
 using NPOI.XSSF.UserModel;
 using RAZR.DB;
 using Valrelio.Entity;
@@ -128,6 +129,7 @@ public class OrderTests(ApiFixture api)
         Assert.Equal((3, 45m), (test.Count, test.Single(r => r.PartNo == "TEST-3").Amount));
         var sheet = new XSSFWorkbook(new MemoryStream(await api.Client.GetByteArrayAsync("api/Financial/ExportSalesDetailReportToExcel?PageSize=50"))).GetSheetAt(0);
         Assert.Equal(report.ResultList.Count, sheet.LastRowNum);
+        Assert.Equal(HttpStatusCode.Unauthorized, (await api.Factory.CreateClient().GetAsync("api/Financial/ExportSalesDetailReportToExcel")).StatusCode);
         Assert.Equal(report.ResultList.Select(r => r.OrderNo), Enumerable.Range(1, sheet.LastRowNum).Select(i => sheet.GetRow(i).GetCell(1).StringCellValue));
 
         var analysis = await api.Get<SalesAnalysisData>("api/Report/GetSalesAnalysisReport");
