@@ -67,7 +67,7 @@ namespace Valrelio.Admin.WebAPI.Controllers
         [Route("GetDictTextByLanguage")]
         public string GetDictTextByLanguage(string dictValue, List<DictLine> dictLineList, string dictCode = null, string language = "")
         {
-            return Service.GetDictTextByLanguage(dictValue, dictCode, language);
+            return Service.GetDictTextByLanguage(dictValue, dictLineList, language);
         }
 
         /// <summary>

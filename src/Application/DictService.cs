@@ -9,8 +9,9 @@ public class DictService : BaseService
     public List<DictLine> GetDictLineList(string[] dictCodes) => Db.Set<DictLine>().Where(l => dictCodes.Contains(l.DictCode)).OrderBy(l => l.DictCode).ThenBy(l => l.Sort).ToList();
 
     /// <summary>字典值在某语言下的显示值，没有该语言时用默认显示值</summary>
-    public string GetDictTextByLanguage(string dictValue, string dictCode, string language) =>
-        GetComboBoxDictLineListByLanguage(dictCode, language).FirstOrDefault(l => l.Value == dictValue)?.Text;
+    public string GetDictTextByLanguage(string dictValue, string dictCode, string language) => GetDictTextByLanguage(dictValue, GetDictLineList(dictCode), language);
+    public string GetDictTextByLanguage(string dictValue, List<DictLine> dictLineList, string language) =>
+        GetComboBoxDictLineListByLanguage(null, dictLineList, language).FirstOrDefault(l => l.Value == dictValue)?.Text;
 
     public List<DictLine> GetComboBoxDictLineListByLanguage(string dictCode, string language) => GetComboBoxDictLineListByLanguage(dictCode, GetDictLineList(dictCode), language);
 

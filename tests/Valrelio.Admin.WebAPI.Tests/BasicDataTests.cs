@@ -29,6 +29,7 @@ public class BasicDataTests(ApiFixture api)
         Assert.Equal(["Red", "绿"], (await api.Get<List<DictLine>>("api/Dict/GetComboBoxDictLineListByLanguage?dictCode=Color&language=en")).Select(l => l.Text));
         dict.Lines[1].LanguageDict = """{"en":"Green"}""";
         Assert.Equal(["Red", "Green"], (await api.Post<List<DictLine>>("api/Dict/GetComboBoxDictLineListByLanguage?dictCode=Color&language=en", dict.Lines)).Select(l => l.Text));
+        Assert.Equal("Green", await api.Post<string>("api/Dict/GetDictTextByLanguage?dictValue=G&language=en", dict.Lines));
 
         dict.Lines.RemoveAt(0);
         Assert.Equal("", await api.Post<string>("api/Dict/SaveDict", dict));
