@@ -35,7 +35,7 @@ namespace Valrelio.Admin.WebAPI.Controllers
         [HttpPost]
         [Route("SaveMessageTemplate/{templateID?}")]
         [OptSignature(OptName = "保存消息模板")]
-        public string SaveMessageTemplate([FromQuery]Guid? templateID, MsgTemplateInputDto model) => Service.SaveMessageTemplate(templateID,model);
+        public string SaveMessageTemplate([FromRoute]Guid? templateID, MsgTemplateInputDto model) => Service.SaveMessageTemplate(templateID,model);
 
         /// <summary>
         /// 获取消息模板

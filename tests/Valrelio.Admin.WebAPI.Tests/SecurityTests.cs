@@ -95,8 +95,9 @@ public class SecurityTests(ApiFixture api)
         Assert.Equal(name, (await api.Get<User>($"api/User/GetMember?userID={id}")).UserName);
 
         Assert.Equal("激活邮件模板不存在", await api.Post<string>($"api/User/ResendActivation?userID={id}", null));
-        await api.Post<string>("api/MessageTemplate/SaveMessageTemplate", new { Code = "Activation", Subject = "Activate {UserName}", Body = "Hello {UserName}" });
+        await api.Post<string>("api/MessageTemplate/SaveMessageTemplate", new { Code = "Activation", Subject = "Activate {UserName}", Body = "Hi" });
         var template = Assert.Single((await api.Get<PageResult<MessageTemplate>>("api/MessageTemplate/GetMessageTemplateList?Code=Activation")).ResultList);
+        await api.Post<string>($"api/MessageTemplate/SaveMessageTemplate/{template.ID}", new { Code = "Activation", Subject = "Activate {UserName}", Body = "Hello {UserName}" });
         Assert.Equal("Hello {UserName}", (await api.Get<MessageTemplate>($"api/MessageTemplate/GetMessageTemplateDetail?templateID={template.ID}")).Body);
         Assert.Equal("没有可用的发信邮箱", await api.Post<string>($"api/User/ResendActivation?userID={id}", null));
 
