@@ -207,7 +207,7 @@ namespace Valrelio.Admin.WebAPI.Controllers
             // The name uses only the local month and day, for example VALRELIO_octopart_0315.csv
             // on 15 March. A second export on the same day targets the same file.
             string fileName = "VALRELIO_octopart_" + DateTime.Now.ToString("MMdd") + ".csv";
-            string fileUrl = CommonUtils.GetMapPath("/res/platform/octopart" + fileName);
+            string fileUrl = CommonUtils.GetMapPath("/res/platform/octopart/" + fileName);
             // The file is written to disk on the server. It is not written into the HTTP response.
             MiniExcel.SaveAs(fileUrl, exportList, excelType: ExcelType.CSV, configuration: config, overwriteFile: true);
             // The response carries only status 200 with no content, so callers receive no file.

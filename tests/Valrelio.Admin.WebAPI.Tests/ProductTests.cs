@@ -72,7 +72,7 @@ public class ProductTests(ApiFixture api)
     public async Task Platform_csv_is_written_in_gb2312()
     {
         SeedProduct("CSV-中文");
-        var file = Path.Combine(ApiFixture.Root, "src/wwwroot/res/platform", $"octopartVALRELIO_octopart_{DateTime.Now:MMdd}.csv");
+        var file = Path.Combine(ApiFixture.Root, "src/wwwroot/res/platform/octopart", $"VALRELIO_octopart_{DateTime.Now:MMdd}.csv");
         if (File.Exists(file)) File.Delete(file);
         Assert.Equal(HttpStatusCode.OK, (await api.Client.GetAsync("api/Product/ExportProduct")).StatusCode);
         Assert.Contains("CSV-中文", File.ReadAllText(file, Encoding.GetEncoding("gb2312")));
