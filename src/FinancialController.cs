@@ -64,7 +64,7 @@ namespace Valrelio.Admin.WebAPI.Controllers
 					row.CreateCell(3).SetCellValue(x.Country);
 					row.CreateCell(4).SetCellValue(x.SalesName);
 					row.CreateCell(5).SetCellValue(x.PartNo);
-					row.CreateCell(6).SetCellValue((double)x.Qty);
+					row.CreateCell(6).SetCellValue(x.Qty);
 					row.CreateCell(7).SetCellValue($"{x.UnitPrice.ToString()}");
 					row.CreateCell(8).SetCellValue($"{x.Amount.ToString()}");
 					row.CreateCell(9).SetCellValue(x.Currency);
