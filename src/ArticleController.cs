@@ -39,8 +39,7 @@ namespace Valrelio.Admin.WebAPI.Controllers
         [HttpGet, Route("GetArticle"), OptSignature(OptName = "获取文章详情")]
         public async Task<ArticleEx> GetArticle(Guid? articleID)
         {
-            var result = await Service.GetArticle(articleID);
-            return result;
+            return await Service.GetArticle(articleID);
         }
 
         [HttpPost, Route("SaveArticle"), OptSignature(OptName = "保存文章")]

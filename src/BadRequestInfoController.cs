@@ -30,8 +30,7 @@ namespace Valrelio.Admin.WebAPI.Controllers
         [HttpGet, Route("GetBadRequestInfo"), OptSignature(OptName = "获取会话黑名单详情")]
         public BadRequestInfo GetBadRequestInfo(int? id)
         {
-            var BadRequestInfo = Service.GetBadRequestInfo(id);
-            return BadRequestInfo;
+            return Service.GetBadRequestInfo(id);
         }
     }
 }

@@ -26,8 +26,7 @@ namespace Valrelio.Admin.WebAPI.Controllers
         [HttpGet]
         public List<PCategoryOutputDto> GetMainCategorys(string categoryName)
         {
-            var categorys = Service.GetMainCategorys(categoryName);
-            return categorys;
+            return Service.GetMainCategorys(categoryName);
         }
 
         /// <summary>
@@ -36,8 +35,7 @@ namespace Valrelio.Admin.WebAPI.Controllers
         [HttpGet]
         public List<CategoryOutputDto> GetChildCategorys(int categoryID)
         {
-            var categorys = Service.GetChildCategorys(categoryID);
-            return categorys;
+            return Service.GetChildCategorys(categoryID);
         }
         [HttpPost]
         public async Task<string> AddOrUpdatePopularProduct(AddOrUpdatePopularProductDto dto)

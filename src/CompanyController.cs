@@ -293,10 +293,9 @@ namespace Valrelio.Admin.WebAPI.Controllers
         [OptSignature(OptName = "保存客户快递账号")]
         public async Task<ActionResult<string>> SaveCompanyExpressAccount(CompanyExpressAccountDto companyExpressAccountDto)
         {
-            var result=await Service.SaveCompanyExpressAccount(companyExpressAccountDto);
             // The string converts implicitly to ActionResult<string>, so it is returned as the
             // response body with status 200.
-            return result;
+            return await Service.SaveCompanyExpressAccount(companyExpressAccountDto);
         }
 
         /// <summary>
@@ -308,8 +307,7 @@ namespace Valrelio.Admin.WebAPI.Controllers
         [OptSignature(OptName = "删除客户快递账号")]
         public async Task<ActionResult<string>> DeleteCompanyExpressAccount(Guid id)
         {
-            var result = await Service.DeleteCompanyExpressAccount(id);
-            return result;
+            return await Service.DeleteCompanyExpressAccount(id);
         }
 
         /// <summary>

@@ -22,8 +22,7 @@ public class SalesController : WebApiBaseController<SalesService>
     {
         // The controller route includes [action], so each method name is its URL segment and
         // renaming a method changes the endpoint.
-        var result = await Service.SaveNotice(dto);
-        return result;
+        return await Service.SaveNotice(dto);
     }
 
     /// <summary>
@@ -35,8 +34,7 @@ public class SalesController : WebApiBaseController<SalesService>
     public async Task<PageResult<SalesNoticeLog>> GetNoticeLog(
         [FromQuery] GetNoticeLogPageList query)
     {
-        var result = await Service.GetNoticeLog(query);
-        return result;
+        return await Service.GetNoticeLog(query);
     }
 
     /// <summary>
@@ -48,8 +46,7 @@ public class SalesController : WebApiBaseController<SalesService>
     public async Task<PageResult<SalesNotice>> GetNoticePageList(
         [FromQuery] GetNoticePageList query)
     {
-        var result = await Service.GetNoticePageList(query);
-        return result;
+        return await Service.GetNoticePageList(query);
     }
 
     /// <summary>
@@ -62,7 +59,6 @@ public class SalesController : WebApiBaseController<SalesService>
     {
         // Notice ids are int, unlike the Guid ids used elsewhere; the result message comes from
         // the service.
-        var result = await Service.DeleteNotice(id);
-        return result;
+        return await Service.DeleteNotice(id);
     }
 }

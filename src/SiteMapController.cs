@@ -20,9 +20,8 @@ public class SiteMapController : WebApiBaseController<SiteMapService>
         [FromQuery]
         SiteMapQueryParam param)
     {
-        var result = await Service.GetSiteMapPage(param);
         // The result converts implicitly to ActionResult, so a null page would give an empty 200
         // response.
-        return result;
+        return await Service.GetSiteMapPage(param);
     }
 }

@@ -21,9 +21,8 @@ namespace Valrelio.Admin.WebAPI.Controllers
         [OptSignature(OptName = "保存统计设置")]
         public async Task<ActionResult<string>> SaveStatisticSetting(List<StatisticSettingDto> statisticSettingDtoList)
         {
-            var result = await Service.SaveStatisticSetting(statisticSettingDtoList);
             // The whole list is sent in one call, so the service receives every setting together.
-            return result;
+            return await Service.SaveStatisticSetting(statisticSettingDtoList);
         }
 
         /// <summary>
@@ -34,10 +33,9 @@ namespace Valrelio.Admin.WebAPI.Controllers
         [OptSignature(OptName = "获取统计设置")]
         public async Task<ActionResult<List<StatisticSettingDto>>> GetStatisticSetting()
         {
-            var result = await Service.GetStatisticSetting();
             // Returned as ActionResult, so a null list becomes an empty success response rather
             // than 404.
-            return result;
+            return await Service.GetStatisticSetting();
         }
 
         /// <summary>
@@ -51,8 +49,7 @@ namespace Valrelio.Admin.WebAPI.Controllers
         {
             // This is the paged counterpart to RfqStatisticController's unpaged list; the two take
             // different query types.
-            var result = await Service.GetRfqStatisticListPage(param);
-            return result;
+            return await Service.GetRfqStatisticListPage(param);
         }
     }
 }
